@@ -33,10 +33,10 @@ internal partial class Module1
    internal static ulong __exit_list_size_app_domain;
 
    [FixedAddressValueType]
-   internal unsafe static delegate*<void>* __onexitbegin_app_domain;
+   internal unsafe static void* __onexitbegin_app_domain;
 
    [FixedAddressValueType]
-   internal unsafe static delegate*<void>* __onexitend_app_domain;
+   internal unsafe static void* __onexitend_app_domain;
 
    [FixedAddressValueType]
    internal static int od;
@@ -57,27 +57,27 @@ internal partial class Module1
    public unsafe static extern void* EncodePointer(void* Ptr);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern std.locale.id* vx(std.locale.id* p0, ulong p1);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern int* vy(snx.Triangle* p0, int p1);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern snx.MergeOption* vz(snx.MergeOption* p0);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern snx.AlignOption* wa(snx.AlignOption* p0);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern snx.ScanParam* wb(snx.ScanParam* p0);
 
@@ -86,140 +86,140 @@ internal partial class Module1
    internal unsafe static extern sbyte* wc();
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern void* @new(ulong p0);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [SuppressUnmanagedCodeSecurity]
    internal static extern int __CxxQueryExceptionSize();
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern int __CxxDetectRethrow(void* p0);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [SuppressUnmanagedCodeSecurity]
    internal static extern void fpreset();
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern void _CxxThrowException(void* p0, _s__ThrowInfo* p1);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [SuppressUnmanagedCodeSecurity]
    internal static extern short GetKeyState(int p0);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern void* my_malloc(ulong p0);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [SuppressUnmanagedCodeSecurity]
    internal static extern float atan2f(float p0, float p1);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [SuppressUnmanagedCodeSecurity]
    internal static extern float sqrtf(float p0);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [SuppressUnmanagedCodeSecurity]
    internal static extern int _isnan(double p0);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern void __CxxUnregisterExceptionObject(void* p0, int p1);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern void delete(void* p0);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern int __CxxExceptionFilter(void* p0, void* p1, int p2, void* p3);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern void we(void* p0);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern void wf(DentalBase.IMesh* p0, float p1, [MarshalAs(UnmanagedType.U1)]
    bool p2, DentalBase.FeatureLabel p3, float p4, int p5, int p6, float p7);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern int wg(DentalBase.IMesh* p0, DentalBase.IMesh* p1, float p2);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern DentalBase.AsyncOperationWatchDog* wh(DentalBase.AsyncOperationWatchDog* p0);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern void wi(DentalBase.AsyncOperationWatchDog* p0);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern void wj(DentalBase.AsyncOperationWatchDog* p0, int p1, int p2);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern void wk(DentalBase.AsyncOperationWatchDog* p0, int p1);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [return: MarshalAs(UnmanagedType.U1)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern bool wl(DentalBase.AsyncOperationWatchDog* p0);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern void wm(DentalBase.ReferenceBase* p0);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern void wn(DentalBase.ReferenceBase* p0);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern void wo(DentalBase.ReferenceBase* p0, DentalBase.ReferenceAble* p1);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern DentalBase.OBox3* wp(DentalBase.OBox3* p0);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [return: MarshalAs(UnmanagedType.U1)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern bool wq(DentalBase.OBox3* p0, DentalBase.i* p1);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern DentalBase.RetVal wr(DentalBase.OBox3* p0, DentalBase.i** p1, int p2, [MarshalAs(UnmanagedType.U1)]
    bool p3, [MarshalAs(UnmanagedType.U1)]
@@ -227,166 +227,166 @@ internal partial class Module1
    bool p5, DentalBase.i* p6, DentalBase.i* p7, DentalBase.i* p8);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern DentalBase.OBox3* ws(DentalBase.OBox3* p0, DentalBase.OBox3* p1, DentalBase.k* p2);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern int wt(DentalBase.OBox3* p0);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern void wu(DentalBase.IMesh* p0);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern DentalBase.IMesh* wv();
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern DentalBase.ac* ww(DentalBase.IMesh* p0, DentalBase.ac* p1, DentalBase.String* p2, DentalBase.ac* p3, [MarshalAs(UnmanagedType.U1)]
    bool p4);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern void wx(DentalBase.IMesh.RenderLock* p0, [MarshalAs(UnmanagedType.U1)]
    bool p1);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern void wy(DentalBase.IMesh.RenderLock* p0, DentalBase.IMesh* p1);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [SuppressUnmanagedCodeSecurity]
    internal static extern ulong wz();
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [return: MarshalAs(UnmanagedType.U1)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern bool xa(float* p0, float* p1);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern void xb(DentalBase.SE_Exception* p0);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern DentalBase.String* xc();
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern DentalBase.MetaData* xd(DentalBase.MetaData* p0);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern void xe(DentalBase.MetaData* p0);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern DentalBase.ColorRGBA* xf(DentalBase.ColorRGBA* p0);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern DentalBase.ColorRGBA* xg(DentalBase.ColorRGBA* p0);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern DentalBase.ColorRGBA* xh(DentalBase.ColorRGBA* p0);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern void xi(DentalBase.String* p0);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern DentalBase.String* pd(DentalBase.String* p0, DentalBase.String* p1);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern DentalBase.String* pd(DentalBase.String* p0);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern DentalBase.String* xj();
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [return: MarshalAs(UnmanagedType.U1)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern bool xk(DentalBase.String* p0);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern char* xl(DentalBase.String* p0);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern void xm(DentalBase.String* p0, DentalBase.String* p1);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern void xm(DentalBase.String* p0, int p1);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern void xm(DentalBase.String* p0, sbyte* p1);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern void xm(DentalBase.String* p0, char* p1);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern DentalBase.String* xn(DentalBase.String* p0, DentalBase.String* p1, DentalBase.String* p2);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern DentalBase.String* xo(DentalBase.String* p0, DentalBase.String* p1);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern int xp(DentalBase.String* p0, DentalBase.String* p1, int p2);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern DentalBase.bq* xq(DentalBase.bq* p0, float p1, float p2, float p3);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern DentalBase.IMesh* xr();
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern DentalBase.RetVal xs(DentalBase.IMesh* p0, DentalBase.IMesh* p1, [MarshalAs(UnmanagedType.U1)]
    bool p2, int p3, int p4, [MarshalAs(UnmanagedType.U1)]
@@ -394,507 +394,507 @@ internal partial class Module1
    bool p8);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern int xt(DentalBase.IMesh* p0, DentalBase.IMesh* p1, [MarshalAs(UnmanagedType.U1)]
    bool p2, int p3, int p4, DentalBase.br* p5);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern int xu(DentalBase.IMesh* p0, [MarshalAs(UnmanagedType.U1)]
    bool p1, int p2, DentalBase.bv* p3, [MarshalAs(UnmanagedType.U1)]
    bool p4, int p5, int p6, int p7, int p8, float p9);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern void xv(DentalBase.IMesh* p0, int p1, int p2);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern DentalBase.RetVal xw(DentalBase.IMesh* p0, float p1, int p2);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern DentalBase.RetVal xw(DentalBase.IMesh* p0, float p1, int p2, int p3);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern DentalBase.RetVal xx(DentalBase.IMesh* p0, float p1, float p2, int p3, int p4, int p5, DentalBase.dk* p6, int p7, int p8, int p9);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern DentalBase.RetVal xy(DentalBase.IMesh* p0, DentalBase.IMesh* p1, [MarshalAs(UnmanagedType.U1)]
    bool p2, [MarshalAs(UnmanagedType.U1)]
    bool p3);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern DentalBase.an* xz(DentalBase.Renderer* p0, DentalBase.an* p1, int p2, int p3, [MarshalAs(UnmanagedType.U1)]
    bool p4);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern void ya(DentalBase.Renderer* p0, DentalBase.Renderer.MatrixMode p1);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern void yb(DentalBase.Renderer* p0, DentalBase.k* p1, DentalBase.Renderer.MatrixMode p2);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern void yc(DentalBase.Renderer* p0, DentalBase.Renderer.MatrixMode p1);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern DentalBase.RetVal yd(DentalBase.Renderer* p0, float p1, float p2);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern DentalBase.Renderer.AcquirationLock* ye(DentalBase.Renderer.AcquirationLock* p0, DentalBase.Renderer* p1, int p2);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern void yf(DentalBase.Renderer.AcquirationLock* p0);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [return: MarshalAs(UnmanagedType.U1)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern bool yg(DentalBase.Renderer.AcquirationLock* p0);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern DentalBase.AsyncOperationPuppy* yh(DentalBase.AsyncOperationPuppy* p0, DentalBase.AsyncOperationWatchDog* p1, [MarshalAs(UnmanagedType.U1)]
    bool p2);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern DentalBase.IMesh* yi(DentalBase.IMesh* p0, DentalBase.j* p1, float p2, [MarshalAs(UnmanagedType.U1)]
    bool p3, float p4, DentalBase.AsyncOperationPuppy* p5, float p6);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern DentalBase.IMesh* yj(DentalBase.IMesh* p0, [MarshalAs(UnmanagedType.U1)]
    bool p1, float p2, float p3, float p4, float p5, int p6, float p7, int p8, DentalBase.AsyncOperationPuppy* p9);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern void yk(DentalBase.IVertexList* p0, int p1, int p2);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern DentalBase.TextureDescriptor* yl(DentalBase.TextureDescriptor* p0);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [SuppressUnmanagedCodeSecurity]
    internal static extern void Sleep(uint p0);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern sbyte* ym(snx.ErrorCode p0);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern snx.PatchCollectionContext* yn(snx.PatchCollectionContext* p0);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern void yo(snx.PatchCollectionContext* p0);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [return: MarshalAs(UnmanagedType.U1)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern bool yp(snx.PatchCollectionContext* p0, snx.PatchCollection* p1, [MarshalAs(UnmanagedType.U1)]
    bool p2, snx.ProgressIndicator* p3);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [return: MarshalAs(UnmanagedType.U1)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern bool yq(snx.PatchCollectionContext* p0, snx.PatchCollection* p1, [MarshalAs(UnmanagedType.U1)]
    bool p2, snx.ProgressIndicator* p3);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern void yr(snx.Patch* p0, double* p1);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern void ys(snx.Patch* p0, int* p1, int p2);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [return: MarshalAs(UnmanagedType.U1)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern bool yt(snx.Patch* p0);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern snx.Mesh* yu(snx.Mesh* p0);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern void yv(snx.Mesh* p0);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern int yw(snx.Mesh* p0);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern snx.Point3f* yx(snx.Mesh* p0);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [return: MarshalAs(UnmanagedType.U1)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern bool yy(snx.Mesh* p0);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern snx.Point3f* yz(snx.Mesh* p0);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern int za(snx.Mesh* p0);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern snx.Triangle* zb(snx.Mesh* p0);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern snx.Point3f* zc(snx.Mesh* p0);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern snx.Scanner* zd(snx.Scanner* p0);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern void ze(snx.Scanner* p0);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern void zf(snx.Scanner* p0, char* p1);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern void zg(snx.Scanner* p0, [MarshalAs(UnmanagedType.U1)]
    bool p1);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern char* zh(snx.Scanner* p0);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern snx.ErrorCode zi(snx.Scanner* p0);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [return: MarshalAs(UnmanagedType.U1)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern bool zj(snx.Scanner* p0);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [return: MarshalAs(UnmanagedType.U1)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern bool zk(snx.Scanner* p0);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [return: MarshalAs(UnmanagedType.U1)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern bool zl(snx.Scanner* p0);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [return: MarshalAs(UnmanagedType.U1)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern bool zm(snx.Scanner* p0, int* p1);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [return: MarshalAs(UnmanagedType.U1)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern bool zn(snx.Scanner* p0);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [return: MarshalAs(UnmanagedType.U1)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern bool zo(snx.Scanner* p0);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [return: MarshalAs(UnmanagedType.U1)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern bool zp(snx.Scanner* p0, int* p1, int* p2, int* p3, int* p4);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern int zq(snx.Scanner* p0);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern void zr(snx.Scanner* p0, int p1);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern void zs(snx.Scanner* p0);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [return: MarshalAs(UnmanagedType.U1)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern bool zt(snx.Scanner* p0, byte* p1, byte* p2);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern void zu(snx.Scanner* p0, int* p1, int* p2, int* p3);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [return: MarshalAs(UnmanagedType.U1)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern bool zv(snx.Scanner* p0);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [return: MarshalAs(UnmanagedType.U1)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern bool zw(snx.Scanner* p0, char* p1, char* p2);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern void zx(snx.Scanner* p0);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [return: MarshalAs(UnmanagedType.U1)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern bool zy(snx.Scanner* p0, int p1, int p2, snx.PatchCollection* p3, [MarshalAs(UnmanagedType.U1)]
    bool p4, snx.ProgressIndicator* p5);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [return: MarshalAs(UnmanagedType.U1)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern bool zz(snx.Scanner* p0, double* p1, int* p2, int* p3);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [return: MarshalAs(UnmanagedType.U1)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern bool aaa(snx.Scanner* p0, int p1, int p2);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [return: MarshalAs(UnmanagedType.U1)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern bool aab(snx.Scanner* p0);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [return: MarshalAs(UnmanagedType.U1)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern bool aac(snx.Scanner* p0, int p1, int* p2, int* p3, snx.PatchCollection* p4, [MarshalAs(UnmanagedType.U1)]
    bool p5, snx.ProgressIndicator* p6);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [return: MarshalAs(UnmanagedType.U1)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern bool aad(snx.Scanner* p0, int p1, int* p2, int* p3, snx.PatchCollection* p4, snx.ProgressIndicator* p5);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern void aae(snx.Scanner* p0, snx.ScanParam p1);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern int aaf(snx.Scanner* p0);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern snx.PatchCollection* aag(snx.PatchCollection* p0);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern void aah(snx.PatchCollection* p0);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern void aai(snx.PatchCollection* p0);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern int aaj(snx.PatchCollection* p0);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern snx.Patch* aak(snx.PatchCollection* p0, int p1);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern void aal(snx.PatchCollection* p0, snx.PatchCollection* p1, [MarshalAs(UnmanagedType.U1)]
    bool p2, snx.ProgressIndicator* p3);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [return: MarshalAs(UnmanagedType.U1)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern bool aam(snx.PatchCollection** p0, int p1, snx.AlignOption p2, snx.ProgressIndicator* p3);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [return: MarshalAs(UnmanagedType.U1)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern bool aam(snx.PatchCollection* p0, snx.ProgressIndicator* p1);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [return: MarshalAs(UnmanagedType.U1)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern bool aan(snx.PatchCollection* p0, snx.ProgressIndicator* p1);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [return: MarshalAs(UnmanagedType.U1)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern bool aao(snx.PatchCollection* p0, snx.MergeOption p1, snx.Mesh* p2, snx.ProgressIndicator* p3);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern snx.ProgressIndicator* aap(snx.ProgressIndicator* p0);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern void aaq(snx.ProgressIndicator* p0);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern int __CxxRegisterExceptionObject(void* p0, void* p1);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern void* __RTDynamicCast(void* p0, int p1, void* p2, void* p3, int p4);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern void* my_realloc(void* p0, ulong p1);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern void* aar(ulong p0);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern void* memmove(void* p0, void* p1, ulong p2);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern void my_free(void* p0);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern void aas(sbyte* p0);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern void aat(sbyte* p0);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern std.exception* aau(std.exception* p0, std.exception* p1);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern std.exception* aau(std.exception* p0, sbyte** p1, int p2);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern void aav(std.exception* p0);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [SuppressUnmanagedCodeSecurity]
    internal static extern void aaw();
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern sbyte* aax(int p0);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern sbyte* aay(int p0);
 
@@ -903,7 +903,7 @@ internal partial class Module1
    internal unsafe static extern void* _getFiberPtrId();
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [SuppressUnmanagedCodeSecurity]
    internal static extern void _amsg_exit(int p0);
 
@@ -912,17 +912,17 @@ internal partial class Module1
    internal static extern void __security_init_cookie();
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [SuppressUnmanagedCodeSecurity]
    internal static extern void _cexit();
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [SuppressUnmanagedCodeSecurity]
    internal unsafe static extern int __FrameUnwindFilter(_EXCEPTION_POINTERS* p0);
 
    [MethodImpl(MethodImplOptions.Unmanaged)]
-   [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+   [DllImport("DentalScannerSNXBlueNative.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
    [SuppressUnmanagedCodeSecurity]
    internal static extern void terminate();
 

@@ -20,6 +20,7 @@ using snx;
 using dorlaNia.Model;
 
 using Boolean = System.Boolean;
+using String = System.String;
 
 namespace DentalScannerSNXBlue
 {
@@ -754,11 +755,11 @@ public Boolean onNewPatchArrived(Patch* pPatch, Int32 imageWidth, Int32 imageHei
 
     ForceCameraImageUpdateFromScannerData(imageWidth, imageHeight, bufferSize, leftCamBitmap8bit, rightCamBitmap8bit);
 
-    // Patches outside the region of interest are dropped. Accepted ones are added with the next
-    // index, equal to the current scan count.
+    // Patches outside the region of interest are dropped. Accepted ones are added with the index
+    // of the new patch, the last one of the patch collection.
     if (pPatch != null && ApplyRegionOfIntereset(pPatch)) 
     {
-        AddPatch(pPatch, m_currentModelScans.Count);
+        AddPatch(pPatch, PInvokeMethods.patchCollectionGetNumPatches(m_pPatchCollection) - 1);
     }
 
     return true;

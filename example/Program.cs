@@ -1,0 +1,102 @@
+// Does the host program's part for the scanner plug-in: a window with the viewer, the plug-in
+// made with its settings, connected with the calibration file in SNXCalibFiles beside it, and a
+// scan of object.obj (also beside it), printing what the plug-in reports.
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Threading;
+using System.Windows.Forms;
+using DentalBaseDotNet;
+using DentalScanner;
+using DentalScannerSNXBlue;
+
+static class Program
+{
+    [STAThread]
+    static int Main()
+    {
+        string dir = AppDomain.CurrentDomain.BaseDirectory;
+        if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("SNX_SCAN_OBJECT")))
+        {
+            Environment.SetEnvironmentVariable("SNX_SCAN_OBJECT", Path.Combine(dir, "object.obj"));
+        }
+
+        var form = new Form { Text = "Scanner plug-in example", Width = 480, Height = 400 };
+        var viewer = new Viewer { Dock = DockStyle.Fill };
+        form.Controls.Add(viewer);
+
+        int exitCode = 1;
+        form.Shown += (s, e) =>
+        {
+            exitCode = Run(viewer);
+            form.Close();
+        };
+        Application.Run(form);
+        return exitCode;
+    }
+
+    static int Run(Viewer viewer)
+    {
+        var settings = DentalScannerBase.GetSettings<DentalScannerSettingsProviderSNXBlue>();
+        Console.WriteLine("Settings: texture scan " + settings.DentalScanner_SNXBlue_SupportTextureScan
+            + ", articulator " + settings.DentalScanner_SNXBlue_ArticulatorScanning);
+
+        using (var scanner = new DentalScannerSNXBlue.DentalScannerSNXBlue { ViewerForScannerRendering = viewer })
+        {
+            bool finished = false;
+            int lastTenth = -1;
+            scanner.DentalScannerStateChanged += (s, e) => Console.WriteLine("Event: state changed to " + scanner.State);
+            scanner.DentalScannerError += (e, o) => Console.WriteLine("Event: error " + e.Message);
+            scanner.DentalScannerScanProgressChanged += p =>
+            {
+                int tenth = (int)Math.Floor(p * 10);
+                if (tenth != lastTenth)
+                {
+                    lastTenth = tenth;
+                    Console.WriteLine("Event: progress " + p.ToString("P0"));
+                }
+            };
+            scanner.DentalScannerScanFinished += d =>
+            {
+                finished = true;
+                Console.WriteLine("Event: scan finished" + (d.errorException == null ? "" : " with " + d.errorException.Message));
+            };
+
+            Console.WriteLine("Connect: " + scanner.Connect());
+            Console.WriteLine("State: " + scanner.State + ", scanner present: " + scanner.IsScannerPresent
+                + ", calibration: " + scanner.CalibrationCheck());
+
+            scanner.Brightness = 0.6;
+            Console.WriteLine("Brightness set to 0.6");
+
+            scanner.IsCameraPreviewActive = true;
+            scanner.ActiveCamera = 0;
+            Console.WriteLine("Camera preview on, camera image shown: " + (viewer.CameraImage != null));
+
+            Console.WriteLine("Scan started: " + scanner.Scan(new DentalScanDescription { ScanType = ScanType.MODEL }));
+            var clock = Stopwatch.StartNew();
+            while (!finished && clock.Elapsed < TimeSpan.FromSeconds(60))
+            {
+                Application.DoEvents();
+                Thread.Sleep(10);
+            }
+
+            ABox3 box = scanner.CurrentModelScanBox;
+            Console.WriteLine("Scans: " + scanner.CurrentRawModels.Count + ", box " + box.Min + " - " + box.Max);
+            scanner.ZoomToScans();
+            Console.WriteLine("State: " + scanner.State);
+
+            // Leave the window up a moment, so the camera image can be seen.
+            clock.Restart();
+            while (clock.Elapsed < TimeSpan.FromSeconds(1))
+            {
+                Application.DoEvents();
+                Thread.Sleep(10);
+            }
+            if (!finished) return 1;
+        }
+
+        Console.WriteLine("Disposed");
+        return 0;
+    }
+}
