@@ -37,6 +37,9 @@ static class Program
 
     static int Run(Viewer viewer)
     {
+        // The plug-in traces what it sends the scanner.
+        Trace.Listeners.Add(new TextWriterTraceListener(Console.Out));
+
         var settings = DentalScannerBase.GetSettings<DentalScannerSettingsProviderSNXBlue>();
         Console.WriteLine("Settings: texture scan " + settings.DentalScanner_SNXBlue_SupportTextureScan
             + ", articulator " + settings.DentalScanner_SNXBlue_ArticulatorScanning);
@@ -67,7 +70,6 @@ static class Program
                 + ", calibration: " + scanner.CalibrationCheck());
 
             scanner.Brightness = 0.6;
-            Console.WriteLine("Brightness set to 0.6");
 
             scanner.IsCameraPreviewActive = true;
             scanner.ActiveCamera = 0;

@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Reflection;
+using System.Reflection.Emit;
 using System.Threading;
 using System.Windows.Forms;
 using DentalBaseDotNet;
@@ -73,6 +75,34 @@ sealed class TestHost : IDisposable
         Scanner.DentalScannerScanProgressChanged += p => { lock (Progress) Progress.Add(p); };
         Scanner.DentalScannerError += (e, o) => Errors.Add(e);
         Scanner.DentalScannerScanFinished += d => Finished = d;
+    }
+
+    /// <summary>The plug-in's scanner, to read the device's status as a service tool would.</summary>
+    public unsafe snx.Scanner* Device => (snx.Scanner*)ReadScannerField(Scanner);
+
+    // Reads m_pScanner with IL, since Mono's Pointer.Unbox does not return a field's pointer.
+    static readonly Func<object, IntPtr> ReadScannerField = MakeFieldReader("m_pScanner");
+
+    static Func<object, IntPtr> MakeFieldReader(string name)
+    {
+        var type = typeof(DentalScannerSNXBlue.DentalScannerSNXBlue);
+        var method = new DynamicMethod("Read" + name, typeof(IntPtr), new[] { typeof(object) }, type, true);
+        ILGenerator il = method.GetILGenerator();
+        il.Emit(OpCodes.Ldarg_0);
+        il.Emit(OpCodes.Castclass, type);
+        il.Emit(OpCodes.Ldfld, type.GetField(name, BindingFlags.NonPublic | BindingFlags.Instance));
+        il.Emit(OpCodes.Ret);
+        return (Func<object, IntPtr>)method.CreateDelegate(typeof(Func<object, IntPtr>));
+    }
+
+    public unsafe int[] DevicePosition
+    {
+        get
+        {
+            int axis, swing;
+            snx.PInvokeMethods.scannerGetPosition(Device, &axis, &swing);
+            return new[] { axis, swing };
+        }
     }
 
     /// <summary>Runs the viewer's messages until the condition holds; false on timeout.</summary>
