@@ -134,6 +134,7 @@ sealed class TestHost : IDisposable
         Viewer.Dispose();
         Environment.SetEnvironmentVariable("SNX_SCAN_OBJECT", null);
         Environment.SetEnvironmentVariable("SNX_SCANNER_TYPE", null);
+        Environment.SetEnvironmentVariable("SNX_PATCH_TIME_MS", null);
         try { Directory.Delete(Dir, true); } catch (IOException) { }
     }
 }

@@ -529,8 +529,8 @@ namespace DentalScannerSNXBlue
         }
 
         /// <summary>
-        /// A hint on a sphere around the turntable centre, made of the 10-degree cells whose
-        /// centre angles pass the test; shown as the key toggles say.
+        /// A hint on a sphere around the turntable centre, made of 10-degree cells that pass the
+        /// test; shown as the key toggles say.
         /// </summary>
         ViewerObject CreateHint(Func<double, double, Boolean> cellIncluded, Color color, Boolean visible)
         {
@@ -540,7 +540,10 @@ namespace DentalScannerSNXBlue
             {
                 for (int s = -90; s < 90; s += 10)
                 {
-                    if (!cellIncluded(a + 5, s + 5))
+                    // A cell whose centre or a corner passes belongs to the hint, so that limits on
+                    // cell edges and ranges of no width show too.
+                    if (!cellIncluded(a + 5, s + 5) && !cellIncluded(a, s) && !cellIncluded(a + 10, s)
+                        && !cellIncluded(a, s + 10) && !cellIncluded(a + 10, s + 10))
                     {
                         continue;
                     }
