@@ -70,6 +70,8 @@ static class Program
                 + ", calibration: " + scanner.CalibrationCheck());
 
             scanner.Brightness = 0.6;
+            Console.WriteLine("Articulation options: " + string.Join(", ", scanner.ArticulationOptionsSupported)
+                + "; move to the articulator jig insert position: " + scanner.MoveToArticulatorJigInsertPosition());
 
             scanner.IsCameraPreviewActive = true;
             scanner.ActiveCamera = 0;
@@ -86,6 +88,16 @@ static class Program
             ABox3 box = scanner.CurrentModelScanBox;
             Console.WriteLine("Scans: " + scanner.CurrentRawModels.Count + ", box " + box.Min + " - " + box.Max);
             scanner.ZoomToScans();
+
+            // The host's edit tools keep a backup before they change a scan; the plug-in restores it.
+            if (scanner.CurrentRawModels.Count > 0)
+            {
+                ViewerObject scan = scanner.CurrentRawModels[0];
+                scan.Backup_Push();
+                scan.Vertices = new Vec3[0];
+                Console.WriteLine("Edited a scan: has scan or backup " + scanner.HasScanOrScanBackup
+                    + ", restored " + scanner.RestoreScanBackup() + ", vertices " + scan.VertexCount);
+            }
             Console.WriteLine("State: " + scanner.State);
 
             // Leave the window up a moment, so the camera image can be seen.
