@@ -45,19 +45,6 @@ namespace DentalBaseDotNet
             return m;
         }
 
-        public static Matrix4 operator *(Matrix4 a, Matrix4 b)
-        {
-            var r = new Matrix4();
-            for (int i = 0; i < 4; i++)
-                for (int j = 0; j < 4; j++)
-                {
-                    double s = 0;
-                    for (int k = 0; k < 4; k++) s += a.M[i * 4 + k] * b.M[k * 4 + j];
-                    r.M[i * 4 + j] = s;
-                }
-            return r;
-        }
-
         public Vec3 Transform(Vec3 p) => new Vec3(
             M[0] * p.X + M[1] * p.Y + M[2] * p.Z + M[3],
             M[4] * p.X + M[5] * p.Y + M[6] * p.Z + M[7],
@@ -251,7 +238,6 @@ namespace DentalBaseDotNet
 
         public Matrix4 ViewMatrix { get; set; } = Matrix4.Identity;
         public bool IdleMode { get; set; }
-        public ABox3 ZoomBox { get; private set; } = ABox3.EmptyBox;
 
         public Viewer()
         {
@@ -298,19 +284,10 @@ namespace DentalBaseDotNet
             else Invalidate();
         }
 
-        public void ZoomToBox(ABox3 box)
-        {
-            ZoomBox = box;
-            EnforceDrawLater();
-        }
+        // Nothing is drawn in 3D, so zooming only redraws.
+        public void ZoomToBox(ABox3 box) => EnforceDrawLater();
 
-        public void ZoomToFullScene()
-        {
-            ABox3 box = ABox3.EmptyBox;
-            foreach (ViewerObject vo in Objects)
-                if (vo.Visible) box.ExtendBy(vo.BoundingBox);
-            ZoomToBox(box);
-        }
+        public void ZoomToFullScene() => EnforceDrawLater();
 
         protected override void OnPaint(PaintEventArgs e)
         {

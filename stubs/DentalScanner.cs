@@ -39,12 +39,9 @@ namespace DentalConfig
 
     public static class ErrorReporting
     {
-        public static event Action<Exception> ExceptionHandled;
-
         public static void HandleException(Exception e)
         {
             Trace.WriteLine("ErrorReporting: " + e);
-            ExceptionHandled?.Invoke(e);
         }
     }
 }

@@ -22,7 +22,6 @@ public struct _EXCEPTION_POINTERS { }
 public enum __enative_startup_state
 {
     __uninitialized,
-    __initializing,
     __initialized
 }
 
@@ -50,13 +49,8 @@ namespace h
 
     public class ModuleLoadExceptionHandlerException : ModuleLoadException
     {
-        public Exception NestedException { get; }
-
         public ModuleLoadExceptionHandlerException(string message, Exception innerException, Exception nestedException)
-            : base(message, innerException)
-        {
-            NestedException = nestedException;
-        }
+            : base(message + nestedException, innerException) { }
     }
 
     /// <summary>Calls the registered handlers when the app domain unloads or the process exits.</summary>
