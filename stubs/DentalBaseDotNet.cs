@@ -45,6 +45,19 @@ namespace DentalBaseDotNet
             return m;
         }
 
+        public static Matrix4 operator *(Matrix4 a, Matrix4 b)
+        {
+            var r = new Matrix4();
+            for (int i = 0; i < 4; i++)
+                for (int j = 0; j < 4; j++)
+                {
+                    double s = 0;
+                    for (int k = 0; k < 4; k++) s += a.M[i * 4 + k] * b.M[k * 4 + j];
+                    r.M[i * 4 + j] = s;
+                }
+            return r;
+        }
+
         public Vec3 Transform(Vec3 p) => new Vec3(
             M[0] * p.X + M[1] * p.Y + M[2] * p.Z + M[3],
             M[4] * p.X + M[5] * p.Y + M[6] * p.Z + M[7],
