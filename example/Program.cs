@@ -3,6 +3,7 @@
 // scan of object.obj (also beside it), printing what the plug-in reports.
 using System;
 using System.Diagnostics;
+using System.Drawing;
 using System.IO;
 using System.Threading;
 using System.Windows.Forms;
@@ -77,8 +78,20 @@ static class Program
             scanner.ActiveCamera = 0;
             Console.WriteLine("Camera preview on, camera image shown: " + (viewer.CameraImage != null));
 
-            Console.WriteLine("Scan started: " + scanner.Scan(new DentalScanDescription { ScanType = ScanType.MODEL }));
+            // Nothing forced: the viewer's draws take the camera image at the new brightness.
+            double meanBefore = MeanRed(viewer.CameraImage);
+            scanner.Brightness = 0.3;
             var clock = Stopwatch.StartNew();
+            while (clock.Elapsed < TimeSpan.FromSeconds(1))
+            {
+                Application.DoEvents();
+                Thread.Sleep(10);
+            }
+            Console.WriteLine("Brightness 0.3, mean of the camera image shown: " + meanBefore.ToString("F1")
+                + " before, " + MeanRed(viewer.CameraImage).ToString("F1") + " after");
+
+            Console.WriteLine("Scan started: " + scanner.Scan(new DentalScanDescription { ScanType = ScanType.MODEL }));
+            clock.Restart();
             while (!finished && clock.Elapsed < TimeSpan.FromSeconds(60))
             {
                 Application.DoEvents();
@@ -112,5 +125,16 @@ static class Program
 
         Console.WriteLine("Disposed");
         return 0;
+    }
+
+    /// <summary>The mean red value of a camera image.</summary>
+    static double MeanRed(Bitmap image)
+    {
+        double sum = 0;
+        lock (image)
+            for (int y = 0; y < image.Height; y++)
+                for (int x = 0; x < image.Width; x++)
+                    sum += image.GetPixel(x, y).R;
+        return sum / (image.Width * image.Height);
     }
 }

@@ -1,6 +1,6 @@
 // Stand-in for the host program's viewer library (DentalBaseDotNet): the viewer is a plain
-// WinForms control that paints the camera image it is given and keeps a list of objects; it does
-// no 3D rendering. The math types hold just what the plug-in calls.
+// WinForms control that paints the camera image it is given (a draw that wakes it from idle mode
+// first takes a fresh one from the scanner) and keeps a list of objects; it does no 3D rendering. The math types hold just what the plug-in calls.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -302,9 +302,18 @@ namespace DentalBaseDotNet
 
         public void ZoomToFullScene() => EnforceDrawLater();
 
+        /// <summary>Called by a draw that wakes the viewer from idle mode.</summary>
+        internal Func<bool> WokenFromIdle;
+
         protected override void OnPaint(PaintEventArgs e)
         {
             base.OnPaint(e);
+            if (!IdleMode)
+            {
+                IdleMode = true;
+                WokenFromIdle?.Invoke();
+            }
+
             Bitmap image = CameraImage;
             if (image != null)
             {

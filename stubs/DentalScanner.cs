@@ -148,7 +148,21 @@ namespace DentalScanner
         /// <summary>The folder the plug-in was loaded from.</summary>
         public string ScannerDir { get; set; }
 
-        public Viewer ViewerForScannerRendering { get; set; }
+        Viewer viewer;
+
+        /// <summary>
+        /// The viewer the plug-in draws in. As the host does, a draw that wakes it from idle mode
+        /// takes a fresh camera image from the plug-in.
+        /// </summary>
+        public Viewer ViewerForScannerRendering
+        {
+            get { return viewer; }
+            set
+            {
+                viewer = value;
+                if (value != null) value.WokenFromIdle = () => ForceCameraImageUpdate(false);
+            }
+        }
 
         protected bool ViewerForScannerRendering_AllowsCameraImageUpdateByTimerNow =>
             ViewerForScannerRendering != null && !ViewerForScannerRendering.IsDisposed;

@@ -87,6 +87,10 @@ public class CameraTests
             host.Scanner.Brightness = 0.8;
             Assert.True(host.Scanner.ForceCameraImageUpdate(false));
             Assert.Equal(Camera(0, 80), Shown(host.Viewer));
+
+            // Unforced, the input timer's next draw takes the image at the new brightness.
+            host.Scanner.Brightness = 0.3;
+            Assert.True(host.Pump(() => Shown(host.Viewer).SequenceEqual(Camera(0, 30)), 1000));
         }
     }
 
@@ -167,6 +171,20 @@ public class CameraTests
             host.Viewer.ViewMatrix = FlatView(-170);
             host.Pump(() => false, 300);
             Assert.Equal(Color.LightGreen, mark.Color);
+        }
+
+        // A Blue's axis range has zero width, at -180: only a view along it is inside.
+        using (var host = new TestHost())
+        {
+            host.Scanner.Connect();
+            List<ViewerObject> hints = Hints(host);
+            Press(host, "ctrl+shift+v", () => hints.Count(h => h.Visible) == 4);
+            ViewerObject mark = hints.Where(h => h.Visible).OrderBy(h => h.VertexCount).First();
+
+            host.Viewer.ViewMatrix = FlatView(180);
+            Assert.True(host.Pump(() => mark.Color == Color.LightGreen, 5000), "along the axis: " + mark.Color);
+            host.Viewer.ViewMatrix = FlatView(150);
+            Assert.True(host.Pump(() => mark.Color == Color.DarkRed, 5000), "beside the axis: " + mark.Color);
         }
     }
 

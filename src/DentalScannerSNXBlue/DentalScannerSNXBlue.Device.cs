@@ -259,7 +259,8 @@ namespace DentalScannerSNXBlue
                 }
 
                 ABox3 box = CurrentModelScanBox;
-                Trace.WriteLine("DentalScannerSNXBlue::Scan done, " + m_currentModelScans.Count + " scans in " + Module1.tq(box.Min.X, box.Min.Y, box.Min.Z) + " - " + Module1.tq(box.Max.X, box.Max.Y, box.Max.Z));
+                Trace.WriteLine("DentalScannerSNXBlue::Scan done, " + m_currentModelScans.Count + " scans"
+                    + (m_currentModelScans.Count == 0 ? "" : " in " + Module1.tq(box.Min.X, box.Min.Y, box.Min.Z) + " - " + Module1.tq(box.Max.X, box.Max.Y, box.Max.Z)));
             }
             catch (Exception e)
             {
@@ -427,8 +428,10 @@ namespace DentalScannerSNXBlue
         #region camera preview
 
         /// <summary>
-        /// Shows the scanner's current camera image while the preview is on. During a scan only
-        /// when evenWhenScannerIsNotStopped is set. No caller sets the second argument.
+        /// Shows the scanner's current camera image while the preview is on. The host calls it on
+        /// each draw that the input timer wakes, so the preview follows brightness and position.
+        /// During a scan only when evenWhenScannerIsNotStopped is set. No caller sets the second
+        /// argument.
         /// </summary>
         public Boolean ForceCameraImageUpdate(Boolean evenWhenScannerIsNotStopped, Boolean unused)
         {
@@ -461,7 +464,7 @@ namespace DentalScannerSNXBlue
                 return false;
             }
 
-            // The input timer does not redraw while the image is being replaced.
+            // The input timer asks for no new image while this one is being replaced.
             m_CameraImageUpdateByTimerLockCount.Increment();
             try
             {
@@ -615,7 +618,9 @@ namespace DentalScannerSNXBlue
                 m_scanPosHint.Transform = Matrix4.Translation(p.X, p.Y, p.Z);
             }
 
-            return IsWithinLimitPlanes(axisAngle, swingAngle);
+            // In whole degrees, the unit the scanner moves in: a range of zero width holds the
+            // view along it.
+            return IsWithinLimitPlanes(Math.Round(axisAngle), Math.Round(swingAngle));
         }
 
         #endregion scannable area
