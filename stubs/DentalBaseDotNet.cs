@@ -1,6 +1,7 @@
 // Stand-in for the host program's viewer library (DentalBaseDotNet): the viewer is a plain
 // WinForms control that paints the camera image it is given (a draw that wakes it from idle mode
-// first takes a fresh one from the scanner) and keeps a list of objects; it does no 3D rendering. The math types hold just what the plug-in calls.
+// first takes a fresh one from the scanner) and keeps a list of objects; it does no 3D rendering.
+// The math types hold just what the plug-in calls.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
