@@ -304,7 +304,7 @@ namespace DentalBaseDotNet
         public void ZoomToFullScene() => EnforceDrawLater();
 
         /// <summary>Called by a draw that wakes the viewer from idle mode.</summary>
-        internal Func<bool> WokenFromIdle;
+        internal Action WokenFromIdle;
 
         protected override void OnPaint(PaintEventArgs e)
         {

@@ -153,16 +153,22 @@ public class CameraTests
         return new Matrix4(new[] { -s, c, 0, 0, 0, 0, 1, 0, c, s, 0, 0, 0, 0, 0, 1 });
     }
 
+    /// <summary>Connects, shows the hints with Ctrl+Shift+V and gives the scan position mark, the smallest of them.</summary>
+    static ViewerObject ScanPositionMark(TestHost host)
+    {
+        host.Scanner.Connect();
+        List<ViewerObject> hints = Hints(host);
+        Press(host, "ctrl+shift+v", () => hints.Count(h => h.Visible) == 4);
+        return hints.Where(h => h.Visible).OrderBy(h => h.VertexCount).First();
+    }
+
     [Fact]
     public void TheScanPositionHintIsLightGreenForAViewInsideTheLimitsAndDarkRedOutside()
     {
         // A Hybrid's axis range, 0..340 at the scanner, is -180..160 as a view direction.
         using (var host = new TestHost(scannerType: 4))
         {
-            host.Scanner.Connect();
-            List<ViewerObject> hints = Hints(host);
-            Press(host, "ctrl+shift+v", () => hints.Count(h => h.Visible) == 4);
-            ViewerObject mark = hints.Where(h => h.Visible).OrderBy(h => h.VertexCount).First();
+            ViewerObject mark = ScanPositionMark(host);
 
             host.Viewer.ViewMatrix = FlatView(170);
             Assert.True(host.Pump(() => mark.Color == Color.DarkRed, 5000), "outside: " + mark.Color);
@@ -176,10 +182,7 @@ public class CameraTests
         // A Blue's axis range has zero width, at -180: only a view along it is inside.
         using (var host = new TestHost())
         {
-            host.Scanner.Connect();
-            List<ViewerObject> hints = Hints(host);
-            Press(host, "ctrl+shift+v", () => hints.Count(h => h.Visible) == 4);
-            ViewerObject mark = hints.Where(h => h.Visible).OrderBy(h => h.VertexCount).First();
+            ViewerObject mark = ScanPositionMark(host);
 
             host.Viewer.ViewMatrix = FlatView(180);
             Assert.True(host.Pump(() => mark.Color == Color.LightGreen, 5000), "along the axis: " + mark.Color);
