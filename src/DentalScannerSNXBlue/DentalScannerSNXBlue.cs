@@ -725,7 +725,10 @@ public void ZoomToScans()
 {
     ABox3 box = CurrentModelScanBox;
     ViewerForScannerRendering.ZoomToBox(box);
-    ViewerForScannerRendering.ZoomToFullScene();
+    if (box.IsEmpty)
+    {
+        ViewerForScannerRendering.ZoomToFullScene();
+    }
 }
 
 public override bool ScannerDeliversTrianglePatchesInsteadOfPointClouds
@@ -945,7 +948,7 @@ string GetIdenticaInstallPathFromRegistry(string registryPath)
 {
     try
     {
-        Microsoft.Win32.RegistryKey key = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(registryPath);
+        using Microsoft.Win32.RegistryKey key = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(registryPath);
         if (key == null)
         {
             return string.Empty;
@@ -966,7 +969,7 @@ string GetIdenticaInstallPathFromRegistry(string registryPath)
                     {
                         if (identicaKey != null)
                         {
-                            string uninstallString = (string)identicaKey.GetValue("UninstallString");
+                            string uninstallString = (string)identicaKey.GetValue("UninstallString", string.Empty);
                             int pos = uninstallString.IndexOf("/U:");
                             int end = uninstallString.IndexOf("\\Uninstall\\uninstall.xml");
                             if (pos != -1 && end != -1)
