@@ -6,36 +6,39 @@ using System.Security;
 
 internal partial class Module1
 {
-   // Set once the per-process step has run (the module's at-exit list exists); uu clears it.
+   // Set once the per-process step has run (the module's at-exit list exists); DefaultDomainExit
+   // clears it.
    [FixedAddressValueType]
-   internal static bool nm;
+   internal static bool __per_process_initialized;
 
-   // Set once the native step has run; uu clears it.
+   // Set once the native step has run; DefaultDomainExit clears it.
    [FixedAddressValueType]
-   internal static bool np;
+   internal static bool __native_initialized;
 
-   // Set when this module started the native C runtime, so uu shuts it down through _cexit.
+   // Set when this module started the native C runtime, so DefaultDomainExit shuts it down through
+   // _cexit.
    [FixedAddressValueType]
-   internal static bool nt;
+   internal static bool __native_runtime_started;
 
-   // Set by ue when the default domain was entered; ud reports it, and uv then runs uu.
+   // Set by EnterDefaultDomain when the default domain was entered; IsDefaultDomainEntered reports
+   // it, and UninitializeModule then runs DefaultDomainExit.
    [FixedAddressValueType]
-   internal static bool no;
+   internal static bool __default_domain_entered;
 
-   // How many loads are running; the teardown that brings it to zero runs uv.
+   // How many loads are running; the teardown that brings it to zero runs UninitializeModule.
    [FixedAddressValueType]
-   internal static int nq;
+   internal static int __load_count;
 
    // The module's at-exit list, stored encoded: begin, end and capacity (see _initatexit_m). The
    // two pointers are void* because Mono cannot load a field of a function pointer type.
    [FixedAddressValueType]
-   internal unsafe static void* ob;
+   internal unsafe static void* __onexitbegin_m;
 
    [FixedAddressValueType]
-   internal unsafe static void* oc;
+   internal unsafe static void* __onexitend_m;
 
    [FixedAddressValueType]
-   internal static ulong oa;
+   internal static ulong __exit_list_size_m;
 
    [FixedAddressValueType]
    internal static uint __native_dllmain_reason = uint.MaxValue;
@@ -49,8 +52,9 @@ internal partial class Module1
    internal unsafe static extern void* sd(std.bm* p0, [MarshalAs(UnmanagedType.U1)] bool p1, ulong p2);
 
    /// <summary>
-   /// The module's start, run by the runtime when the assembly is loaded: the load sequence (va)
-   /// with its failure message kept in a LanguageSupport on the stack, whose handle is always freed.
+   /// The module's start, run by the runtime when the assembly is loaded: the load sequence
+   /// (LoadModule) with its failure message kept in a LanguageSupport on the stack, whose handle
+   /// is always freed.
    /// </summary>
    [ModuleInitializer]
    [SecuritySafeCritical]
@@ -58,118 +62,123 @@ internal partial class Module1
    internal unsafe static void Start()
    {
       h.LanguageSupport languageSupport;
-      uy(&languageSupport);
+      LanguageSupportInit(&languageSupport);
       try
       {
-         va(&languageSupport);
+         LoadModule(&languageSupport);
       }
       finally
       {
-         uz(&languageSupport);
+         LanguageSupportFree(&languageSupport);
       }
    }
 
    [return: MarshalAs(UnmanagedType.U1)]
-   internal static bool ua()
+   internal static bool HasPerProcess()
    {
-      // The module has per-process work: its at-exit list, made by the process step in us.
+      // The module has per-process work: its at-exit list, made by the process step in
+      // RunLoadSteps.
       return true;
    }
 
    [return: MarshalAs(UnmanagedType.U1)]
-   internal static bool ub()
+   internal static bool HasNative()
    {
-      // The module has a native half, whose C runtime the native step in us starts.
+      // The module has a native half, whose C runtime the native step in RunLoadSteps starts.
       return true;
    }
 
    [SecurityCritical]
-   internal static void ue()
+   internal static void EnterDefaultDomain()
    {
       // There is only the current app domain here, so entering the default domain takes no
-      // callback; it only records that the default domain's teardown (uu) is due.
-      no = true;
+      // callback; it only records that the default domain's teardown (DefaultDomainExit) is due.
+      __default_domain_entered = true;
    }
 
    [SecurityCritical]
    [DebuggerStepThrough]
-   internal unsafe static void us(h.LanguageSupport* languageSupport)
+   internal unsafe static void RunLoadSteps(h.LanguageSupport* languageSupport)
    {
       dg* message = (dg*)(void*)languageSupport;
-      // Each step stores its failure message before it starts, so va reports the step that threw.
-      vd(message, "The C++ module failed to load during vtable initialization.\n");
+      // Each step stores its failure message before it starts, so LoadModule reports the step
+      // that threw.
+      MessageHandleSet(message, "The C++ module failed to load during vtable initialization.\n");
       // Managed code has no vtables to fix up; the step is only marked.
-      ui();
-      if (uc())
+      MarkVtablesExecuting();
+      if (IsInitializationPending())
       {
-         un(languageSupport);
+         InitializeDefaultDomain(languageSupport);
       }
-      vd(message, "The C++ module failed to load during native initialization.\n");
-      uj();
-      // The C runtime is started once; nt records that this module started it.
+      MessageHandleSet(message, "The C++ module failed to load during native initialization.\n");
+      MarkNativeExecuting();
+      // The C runtime is started once; __native_runtime_started records that this module
+      // started it.
       if (__native_startup_state == __enative_startup_state.__uninitialized)
       {
          __native_startup_state = __enative_startup_state.__initialized;
-         nt = true;
+         __native_runtime_started = true;
       }
-      np = true;
-      vd(message, "The C++ module failed to load during process initialization.\n");
-      uk();
+      __native_initialized = true;
+      MessageHandleSet(message, "The C++ module failed to load during process initialization.\n");
+      MarkPerProcessExecuting();
       // The module's at-exit list is made once; _exit_callback frees it.
-      if (!nm)
+      if (!__per_process_initialized)
       {
          _initatexit_m();
-         nm = true;
+         __per_process_initialized = true;
       }
-      vd(message, "The C++ module failed to load during appdomain initialization.\n");
-      ul();
+      MessageHandleSet(message, "The C++ module failed to load during appdomain initialization.\n");
+      MarkPerAppDomainExecuting();
       // The app domain's at-exit list; _app_exit_callback frees it.
       _initatexit_app_domain();
-      // The module is loaded: from now on one unload event (uw) tears it down.
-      nk = 1;
-      ur(languageSupport);
+      // The module is loaded: from now on one unload event (OnModuleUnload) tears it down.
+      __module_loaded = 1;
+      RegisterUnloadHandler(languageSupport);
    }
 
    [SecurityCritical]
-   internal unsafe static void uv()
+   internal unsafe static void UninitializeModule()
    {
-      // The default domain's teardown runs only if ue entered it. Then the module counts as not
-      // loaded, so a later load sets up and tears down again.
-      if (ud())
+      // The default domain's teardown runs only if EnterDefaultDomain entered it. Then the module
+      // counts as not loaded, so a later load sets up and tears down again.
+      if (IsDefaultDomainEntered())
       {
-         uu(null);
-         no = false;
+         DefaultDomainExit(null);
+         __default_domain_entered = false;
       }
-      uf();
-      ug();
+      ClearModuleLoaded();
+      ClearModuleUnloading();
    }
 
    [SecurityCritical]
    [DebuggerStepThrough]
-   internal unsafe static void vi(object value)
+   internal unsafe static void SetLockObject(object value)
    {
-      // oe keeps the lock object through a GCHandle in its IntPtr form, as vg reads it back.
-      oe = GCHandle.ToIntPtr(GCHandle.Alloc(value)).ToPointer();
+      // __lock_handle keeps the lock object through a GCHandle in its IntPtr form, as
+      // GetLockHandle reads it back.
+      __lock_handle = GCHandle.ToIntPtr(GCHandle.Alloc(value)).ToPointer();
    }
 
    [SecuritySafeCritical]
    [DebuggerStepThrough]
-   internal static object vj()
+   internal static object GetLockObject()
    {
-      // Null while oe holds no handle.
-      ValueType handle = vg();
+      // Null while __lock_handle holds no handle.
+      ValueType handle = GetLockHandle();
       return handle == null ? null : ((GCHandle)handle).Target;
    }
 
    [SecurityCritical]
    [DebuggerStepThrough]
-   internal unsafe static void vk()
+   internal unsafe static void FreeLockObject()
    {
-      // Frees the handle and clears oe, so vl reports no lock object until vm makes a new one.
-      if (oe != null)
+      // Frees the handle and clears __lock_handle, so IsLockObjectSet reports no lock object until
+      // AddLockUser makes a new one.
+      if (__lock_handle != null)
       {
-         GCHandle.FromIntPtr(new IntPtr(oe)).Free();
-         oe = null;
+         GCHandle.FromIntPtr(new IntPtr(__lock_handle)).Free();
+         __lock_handle = null;
       }
    }
 
@@ -183,8 +192,8 @@ internal partial class Module1
          __onexitbegin_app_domain = null;
          __onexitend_app_domain = null;
          __exit_list_size_app_domain = 0uL;
-         // Gives back the lock count that _initatexit_app_domain took through vt.
-         vu();
+         // Gives back the lock count that _initatexit_app_domain took through TryAddLockUser.
+         ReleaseLockUser();
       }
    }
 
@@ -192,14 +201,14 @@ internal partial class Module1
    [DebuggerStepThrough]
    internal unsafe static void _exit_callback()
    {
-      if (ob != null)
+      if (__onexitbegin_m != null)
       {
-         _run_exit_list(ob, oc);
-         ob = null;
-         oc = null;
-         oa = 0uL;
-         // Gives back the lock count that _initatexit_m took through vt.
-         vu();
+         _run_exit_list(__onexitbegin_m, __onexitend_m);
+         __onexitbegin_m = null;
+         __onexitend_m = null;
+         __exit_list_size_m = 0uL;
+         // Gives back the lock count that _initatexit_m took through TryAddLockUser.
+         ReleaseLockUser();
       }
    }
 

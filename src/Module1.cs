@@ -9,25 +9,25 @@ using System.Threading;
 internal partial class Module1
 {
    [FixedAddressValueType]
-   internal static h.Progress.State mx;
+   internal static h.Progress.State __vtables_state;
 
    [FixedAddressValueType]
    internal static bool mz;
 
    [FixedAddressValueType]
-   internal static h.Progress.State nc;
+   internal static h.Progress.State __per_appdomain_state;
 
    [FixedAddressValueType]
-   internal static h.Progress.State nf;
+   internal static h.Progress.State __native_state;
 
    [FixedAddressValueType]
-   internal static int ni;
+   internal static int __module_unloading;
 
    [FixedAddressValueType]
-   internal static int nk;
+   internal static int __module_loaded;
 
    [FixedAddressValueType]
-   internal static h.Progress.State nn;
+   internal static h.Progress.State __per_process_state;
 
    [FixedAddressValueType]
    internal static ulong __exit_list_size_app_domain;
@@ -39,10 +39,10 @@ internal partial class Module1
    internal unsafe static void* __onexitend_app_domain;
 
    [FixedAddressValueType]
-   internal static int od;
+   internal static int __lock_count;
 
    [FixedAddressValueType]
-   internal unsafe static void* oe;
+   internal unsafe static void* __lock_handle;
 
    [DllImport("KERNEL32.dll")]
    [SuppressUnmanagedCodeSecurity]
@@ -1010,9 +1010,10 @@ internal partial class Module1
 
    [SecuritySafeCritical]
    [DebuggerStepThrough]
-   internal unsafe static bt* rm(bt* handle)
+   internal unsafe static bt* ScannerHandleInit(bt* handle)
    {
-      // The new handle starts with a null target; ro sets the scanner object later. The slot is
+      // The new handle starts with a null target; ScannerHandleSet sets the scanner object later.
+      // The slot is
       // written as a 64-bit value, so the layout assumes 8-byte pointers.
       IntPtr value = (IntPtr)GCHandle.Alloc(null);
       *(long*)(void*)handle = (long)(IntPtr)value.ToPointer();
@@ -1021,11 +1022,12 @@ internal partial class Module1
 
    /// <summary>
    /// Copy form: allocates a second, independent GCHandle to the same target as the handle stored
-   /// in r. Each of the two slots must later be released separately through rn, or one handle
+   /// in r. Each of the two slots must later be released separately through ScannerHandleFree, or
+   /// one handle
    /// leaks.
    /// </summary>
    [SpecialName]
-   internal unsafe static bt* rm(bt* handle, bt* r)
+   internal unsafe static bt* ScannerHandleInit(bt* handle, bt* r)
    {
       // The slot behind r holds a GCHandle written as a 64-bit integer, so it is read back as a
       // long and turned into an IntPtr before the cast to GCHandle.
@@ -1043,7 +1045,7 @@ internal partial class Module1
    /// </summary>
    [DebuggerStepThrough]
    [SecurityCritical]
-   internal unsafe static void rn(bt* handle)
+   internal unsafe static void ScannerHandleFree(bt* handle)
    {
       IntPtr intPtr = new IntPtr(*(long*)(void*)handle);
       GCHandle gCHandle = (GCHandle)intPtr;
@@ -1057,7 +1059,7 @@ internal partial class Module1
    /// </summary>
    [DebuggerStepThrough]
    [SecurityCritical]
-   internal unsafe static bt* ro(bt* handle, DentalScannerSNXBlue.DentalScannerSNXBlue t)
+   internal unsafe static bt* ScannerHandleSet(bt* handle, DentalScannerSNXBlue.DentalScannerSNXBlue t)
    {
       IntPtr obj = new IntPtr(*(long*)(void*)handle);
       GCHandle gCHandle = (GCHandle)obj;
@@ -1070,7 +1072,7 @@ internal partial class Module1
    /// DentalScannerSNXBlue instance.
    /// </summary>
    [SecuritySafeCritical]
-   internal unsafe static DentalScannerSNXBlue.DentalScannerSNXBlue rp(bt* handle)
+   internal unsafe static DentalScannerSNXBlue.DentalScannerSNXBlue ScannerHandleGet(bt* handle)
    {
       IntPtr obj = new IntPtr(*(long*)(void*)handle);
       GCHandle gCHandle = (GCHandle)obj;
@@ -1082,10 +1084,10 @@ internal partial class Module1
    }
 
    /// <summary>
-   /// Same body as rp; both read the target from the same slot layout.
+   /// Same body as ScannerHandleGet; both read the target from the same slot layout.
    /// </summary>
    [SecuritySafeCritical]
-   internal unsafe static DentalScannerSNXBlue.DentalScannerSNXBlue sk(bt* handle)
+   internal unsafe static DentalScannerSNXBlue.DentalScannerSNXBlue ScannerHandleDereference(bt* handle)
    {
       IntPtr obj = new IntPtr(*(long*)(void*)handle);
       GCHandle gCHandle = (GCHandle)obj;
@@ -1093,25 +1095,26 @@ internal partial class Module1
    }
 
    [return: MarshalAs(UnmanagedType.U1)]
-   internal static bool st(double f)
+   internal static bool IsInfinity(double f)
    {
       // Only infinities fall outside the range [MinValue, MaxValue]. NaN compares false on both
-      // sides, so it is not caught here; te adds the NaN check.
+      // sides, so it is not caught here; IsNaNOrInfinity adds the NaN check.
       return f > double.MaxValue || f < double.MinValue;
    }
 
    [return: MarshalAs(UnmanagedType.U1)]
-   internal static bool te(double f)
+   internal static bool IsNaNOrInfinity(double f)
    {
-      // True for NaN or either infinity. Example: te(1.0/0.0) is true and te(3.5) is false.
-      return _isnan(f) != 0 || st(f);
+      // True for NaN or either infinity. Example: IsNaNOrInfinity(1.0/0.0) is true and
+      // IsNaNOrInfinity(3.5) is false.
+      return _isnan(f) != 0 || IsInfinity(f);
    }
 
    /// <summary>
    /// Five decimals per axis, formatted with the current culture. Example: (1, 2.5, -3) gives "[
    /// 1.00000 2.50000 -3.00000 ]".
    /// </summary>
-   internal static string tq(double x, double y, double z)
+   internal static string Point2Str(double x, double y, double z)
    {
       return string.Format("[ {0:F5} {1:F5} {2:F5} ]", x, y, z);
    }
@@ -1148,22 +1151,22 @@ internal partial class Module1
       return (byte)result != 0;
    }
 
-   internal static void tt(System.Exception innerException, System.Exception nestedException)
+   internal static void ThrowNestedLoadException(System.Exception innerException, System.Exception nestedException)
    {
       throw new h.ModuleLoadExceptionHandlerException("A nested exception occurred after the primary exception that caused the C++ module to fail to load.\n", innerException, nestedException);
    }
 
-   internal static void tu(string errorMessage)
+   internal static void ThrowLoadException(string errorMessage)
    {
       throw new h.ModuleLoadException(errorMessage);
    }
 
-   internal static void tu(string errorMessage, System.Exception innerException)
+   internal static void ThrowLoadException(string errorMessage, System.Exception innerException)
    {
       throw new h.ModuleLoadException(errorMessage, innerException);
    }
 
-   internal static void tv(EventHandler handler)
+   internal static void AddUnloadHandler(EventHandler handler)
    {
       h.ModuleUninitializer._ModuleUninitializer.AddHandler(handler);
    }
@@ -1179,12 +1182,13 @@ internal partial class Module1
 
    [return: MarshalAs(UnmanagedType.U1)]
    [SecuritySafeCritical]
-   internal static bool uc()
+   internal static bool IsInitializationPending()
    {
       byte result;
-      // Result is true if either condition holds: ua() is set while nm is still false, or ub() is
-      // set while np is false and native startup is still uninitialized.
-      if ((!ua() || nm) && (!ub() || np || __native_startup_state != __enative_startup_state.__uninitialized))
+      // Result is true if either condition holds: HasPerProcess() is set while
+      // __per_process_initialized is still false, or HasNative() is set while
+      // __native_initialized is false and native startup is still uninitialized.
+      if ((!HasPerProcess() || __per_process_initialized) && (!HasNative() || __native_initialized || __native_startup_state != __enative_startup_state.__uninitialized))
       {
          result = 0;
       }
@@ -1196,19 +1200,19 @@ internal partial class Module1
    }
 
    [return: MarshalAs(UnmanagedType.U1)]
-   internal static bool ud()
+   internal static bool IsDefaultDomainEntered()
    {
-      return no;
+      return __default_domain_entered;
    }
 
-   internal static void uf()
+   internal static void ClearModuleLoaded()
    {
-      nk = 0;
+      __module_loaded = 0;
    }
 
-   internal static void ug()
+   internal static void ClearModuleUnloading()
    {
-      ni = 0;
+      __module_unloading = 0;
    }
 
    internal static void uh()
@@ -1216,85 +1220,89 @@ internal partial class Module1
       mz = false;
    }
 
-   internal static void ui()
+   internal static void MarkVtablesExecuting()
    {
-      mx = h.Progress.State.__C_executing;
+      __vtables_state = h.Progress.State.__C_executing;
    }
 
-   internal static void uj()
+   internal static void MarkNativeExecuting()
    {
-      nf = h.Progress.State.__C_executing;
+      __native_state = h.Progress.State.__C_executing;
    }
 
-   internal static void uk()
+   internal static void MarkPerProcessExecuting()
    {
-      nn = h.Progress.State.__C_executing;
+      __per_process_state = h.Progress.State.__C_executing;
    }
 
-   internal static void ul()
+   internal static void MarkPerAppDomainExecuting()
    {
-      nc = h.Progress.State.__C_executing;
+      __per_appdomain_state = h.Progress.State.__C_executing;
    }
 
    [SecurityCritical]
-   internal unsafe static void un(h.LanguageSupport* languageSupport)
+   internal unsafe static void InitializeDefaultDomain(h.LanguageSupport* languageSupport)
    {
-      // Sets the message reported if default-domain initialization throws, before ue runs.
-      vd((dg*)(void*)languageSupport, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
-      ue();
+      // Sets the message reported if default-domain initialization throws, before
+      // EnterDefaultDomain runs.
+      MessageHandleSet((dg*)(void*)languageSupport, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
+      EnterDefaultDomain();
    }
 
    [DebuggerStepThrough]
    [SecurityCritical]
-   internal unsafe static void ur(h.LanguageSupport* languageSupport)
+   internal unsafe static void RegisterUnloadHandler(h.LanguageSupport* languageSupport)
    {
-      // The failure message is set before registering uw, so a failure during registration reports
+      // The failure message is set before registering OnModuleUnload, so a failure during
+      // registration reports
       // this text.
-      vd((dg*)(void*)languageSupport, "The C++ module failed to load during registration for the unload events.\n");
-      tv(uw);
+      MessageHandleSet((dg*)(void*)languageSupport, "The C++ module failed to load during registration for the unload events.\n");
+      AddUnloadHandler(OnModuleUnload);
    }
 
    [SecurityCritical]
-   internal static void ut()
+   internal static void AppDomainExit()
    {
       _app_exit_callback();
    }
 
    [SecurityCritical]
-   internal unsafe static int uu(void* cookie)
+   internal unsafe static int DefaultDomainExit(void* cookie)
    {
       _exit_callback();
       // Order matters: exit callbacks run first, then the CRT is shut down through _cexit only
-      // when nt says it was started. The startup state is reset so a later load can initialize
+      // when __native_runtime_started says it was started. The startup state is reset so a later
+      // load can initialize
       // again.
-      nm = false;
-      if (nt)
+      __per_process_initialized = false;
+      if (__native_runtime_started)
       {
          _cexit();
          __native_startup_state = __enative_startup_state.__uninitialized;
-         nt = false;
+         __native_runtime_started = false;
       }
-      np = false;
+      __native_initialized = false;
       return 0;
    }
 
    [SecurityCritical]
    [ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
    [PrePrepareMethod]
-   internal static void uw(object source, EventArgs arguments)
+   internal static void OnModuleUnload(object source, EventArgs arguments)
    {
       bool b;
-      // nk must be nonzero, and the exchange on ni lets only the first caller run the teardown.
-      // Without it, repeated unload events would decrement nq more than once.
-      if (nk != 0 && Interlocked.Exchange(ref ni, 1) == 0)
+      // __module_loaded must be nonzero, and the exchange on __module_unloading lets only the first
+      // caller run the teardown. Without it, repeated unload events would decrement __load_count
+      // more than once.
+      if (__module_loaded != 0 && Interlocked.Exchange(ref __module_unloading, 1) == 0)
       {
-         // Only the caller that brings nq to zero runs uv, after the app-domain exit callbacks in
-         // ut.
-         b = Interlocked.Decrement(ref nq) == 0;
-         ut();
+         // Only the caller that brings __load_count to zero runs UninitializeModule, after the
+         // app-domain exit callbacks in AppDomainExit.
+         b = Interlocked.Decrement(ref __load_count) == 0;
+         AppDomainExit();
          if (b)
          {
-            uv();
+            UninitializeModule();
          }
       }
    }
@@ -1302,90 +1310,90 @@ internal partial class Module1
    [ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
    [SecurityCritical]
    [DebuggerStepThrough]
-   internal unsafe static void ux(h.LanguageSupport* languageSupport, System.Exception innerException)
+   internal unsafe static void CleanupFailedLoad(h.LanguageSupport* languageSupport, System.Exception innerException)
    {
       // Failures during this cleanup are wrapped together with the original load exception, so the
       // first cause is not lost.
       try
       {
-         bool b = Interlocked.Decrement(ref nq) == 0;
-         ut();
+         bool b = Interlocked.Decrement(ref __load_count) == 0;
+         AppDomainExit();
          if (b)
          {
-            uv();
+            UninitializeModule();
          }
       }
       catch (System.Exception ex)
       {
-         tt(innerException, ex);
+         ThrowNestedLoadException(innerException, ex);
       }
       catch
       {
-         tt(innerException, null);
+         ThrowNestedLoadException(innerException, null);
       }
    }
 
    [SecurityCritical]
-   internal unsafe static h.LanguageSupport* uy(h.LanguageSupport* languageSupport)
+   internal unsafe static h.LanguageSupport* LanguageSupportInit(h.LanguageSupport* languageSupport)
    {
-      vb((dg*)(void*)languageSupport);
+      MessageHandleInit((dg*)(void*)languageSupport);
       return languageSupport;
    }
 
    [SecurityCritical]
-   internal unsafe static void uz(h.LanguageSupport* languageSupport)
+   internal unsafe static void LanguageSupportFree(h.LanguageSupport* languageSupport)
    {
-      vc((dg*)(void*)languageSupport);
+      MessageHandleFree((dg*)(void*)languageSupport);
    }
 
    [SecurityCritical]
    [ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
    [DebuggerStepThrough]
-   internal unsafe static void va(h.LanguageSupport* languageSupport)
+   internal unsafe static void LoadModule(h.LanguageSupport* languageSupport)
    {
       bool flag = false;
-      // The empty try and non-empty finally make the nq increment and the flag set happen
+      // The empty try and non-empty finally make the __load_count increment and the flag set happen
       // together. This keeps the catch blocks from undoing a count that was never taken.
       RuntimeHelpers.PrepareConstrainedRegions();
       try
       {
-         // Store the fallback message first; if us throws, the catch reads this text back through
-         // ve to build the ModuleLoadException.
-         vd((dg*)(void*)languageSupport, "The C++ module failed to load.\n");
+         // Store the fallback message first; if RunLoadSteps throws, the catch reads this text back
+         // through MessageHandleGet to build the ModuleLoadException.
+         MessageHandleSet((dg*)(void*)languageSupport, "The C++ module failed to load.\n");
          RuntimeHelpers.PrepareConstrainedRegions();
          try
          {
          }
          finally
          {
-            Interlocked.Increment(ref nq);
+            Interlocked.Increment(ref __load_count);
             flag = true;
          }
-         us(languageSupport);
+         RunLoadSteps(languageSupport);
       }
       catch (System.Exception ex)
       {
          // Undo the count only if it was taken; an exception before the increment must not
-         // decrement nq.
+         // decrement __load_count.
          if (flag)
          {
-            ux(languageSupport, ex);
+            CleanupFailedLoad(languageSupport, ex);
          }
-         tu(ve((dg*)(void*)languageSupport), ex);
+         ThrowLoadException(MessageHandleGet((dg*)(void*)languageSupport), ex);
       }
       catch
       {
          if (flag)
          {
-            ux(languageSupport, null);
+            CleanupFailedLoad(languageSupport, null);
          }
-         tu(ve((dg*)(void*)languageSupport), (System.Exception)null);
+         ThrowLoadException(MessageHandleGet((dg*)(void*)languageSupport), (System.Exception)null);
       }
    }
 
    [DebuggerStepThrough]
    [SecuritySafeCritical]
-   internal unsafe static dg* vb(dg* handle)
+   internal unsafe static dg* MessageHandleInit(dg* handle)
    {
       IntPtr value = (IntPtr)GCHandle.Alloc(null);
       *(long*)(void*)handle = (long)(IntPtr)value.ToPointer();
@@ -1394,7 +1402,7 @@ internal partial class Module1
 
    [DebuggerStepThrough]
    [SecurityCritical]
-   internal unsafe static void vc(dg* handle)
+   internal unsafe static void MessageHandleFree(dg* handle)
    {
       IntPtr intPtr = new IntPtr(*(long*)(void*)handle);
       GCHandle gCHandle = (GCHandle)intPtr;
@@ -1404,7 +1412,7 @@ internal partial class Module1
 
    [DebuggerStepThrough]
    [SecurityCritical]
-   internal unsafe static dg* vd(dg* handle, string t)
+   internal unsafe static dg* MessageHandleSet(dg* handle, string t)
    {
       IntPtr obj = new IntPtr(*(long*)(void*)handle);
       GCHandle gCHandle = (GCHandle)obj;
@@ -1413,7 +1421,7 @@ internal partial class Module1
    }
 
    [SecuritySafeCritical]
-   internal unsafe static string ve(dg* handle)
+   internal unsafe static string MessageHandleGet(dg* handle)
    {
       IntPtr obj = new IntPtr(*(long*)(void*)handle);
       GCHandle gCHandle = (GCHandle)obj;
@@ -1422,13 +1430,14 @@ internal partial class Module1
 
    [SecurityCritical]
    [DebuggerStepThrough]
-   internal unsafe static ValueType vg()
+   internal unsafe static ValueType GetLockHandle()
    {
-      // oe holds a GCHandle as a raw pointer; when null, no handle exists and null is returned
+      // __lock_handle holds a GCHandle as a raw pointer; when null, no handle exists and null is
+      // returned
       // instead of a boxed handle.
-      if (oe != null)
+      if (__lock_handle != null)
       {
-         IntPtr value = new IntPtr(oe);
+         IntPtr value = new IntPtr(__lock_handle);
          return (ValueType)GCHandle.FromIntPtr(value);
       }
       return null;
@@ -1436,21 +1445,22 @@ internal partial class Module1
 
    [DebuggerStepThrough]
    [SecurityCritical]
-   internal unsafe static void vh(object value)
+   internal unsafe static void InitLockObject(object value)
    {
-      // Clears the old pointer before vi stores the new object, so oe never refers to a handle
+      // Clears the old pointer before SetLockObject stores the new object, so __lock_handle never
+      // refers to a handle
       // that is being replaced.
-      oe = null;
-      vi(value);
+      __lock_handle = null;
+      SetLockObject(value);
    }
 
    [return: MarshalAs(UnmanagedType.U1)]
    [DebuggerStepThrough]
    [SecuritySafeCritical]
-   internal static bool vl()
+   internal static bool IsLockObjectSet()
    {
       byte result;
-      if (vj() == null)
+      if (GetLockObject() == null)
       {
          result = 0;
       }
@@ -1463,56 +1473,59 @@ internal partial class Module1
 
    [SecurityCritical]
    [DebuggerStepThrough]
-   internal static void vm()
+   internal static void AddLockUser()
    {
       // The first user creates the lock object and resets the count; every call, including the
-      // first, then increments od. Each vm must be paired with one vn.
-      if (!vl())
+      // first, then increments __lock_count. Each AddLockUser must be paired with one
+      // RemoveLockUser.
+      if (!IsLockObjectSet())
       {
-         vh(new object());
-         od = 0;
+         InitLockObject(new object());
+         __lock_count = 0;
       }
-      od++;
+      __lock_count++;
    }
 
    [SecurityCritical]
    [DebuggerStepThrough]
-   internal static void vn()
+   internal static void RemoveLockUser()
    {
-      // Releases the lock object through vk when the last user leaves; an unpaired vn drives od
+      // Releases the lock object through FreeLockObject when the last user leaves; an unpaired
+      // RemoveLockUser drives __lock_count
       // negative.
-      od--;
-      if (od == 0)
+      __lock_count--;
+      if (__lock_count == 0)
       {
-         vk();
+         FreeLockObject();
       }
    }
 
    [DebuggerStepThrough]
    [SecurityCritical]
-   internal static void vp()
+   internal static void EnterLock()
    {
-      Monitor.Enter(vj());
+      Monitor.Enter(GetLockObject());
    }
 
    [SecurityCritical]
    [DebuggerStepThrough]
-   internal static void vq()
+   internal static void ExitLock()
    {
-      Monitor.Exit(vj());
+      Monitor.Exit(GetLockObject());
    }
 
    [SecurityCritical]
    [DebuggerStepThrough]
    [return: MarshalAs(UnmanagedType.U1)]
-   internal static bool vr()
+   internal static bool TryEnterLock()
    {
-      // Enter happens only when the lock object exists; the bool tells the caller whether vs must
+      // Enter happens only when the lock object exists; the bool tells the caller whether
+      // TryExitLock must
       // later exit.
       bool result = false;
-      if (vl())
+      if (IsLockObjectSet())
       {
-         vp();
+         EnterLock();
          result = true;
       }
       return result;
@@ -1521,12 +1534,12 @@ internal partial class Module1
    [SecurityCritical]
    [DebuggerStepThrough]
    [return: MarshalAs(UnmanagedType.U1)]
-   internal static bool vs()
+   internal static bool TryExitLock()
    {
       bool result = false;
-      if (vl())
+      if (IsLockObjectSet())
       {
-         vq();
+         ExitLock();
          result = true;
       }
       return result;
@@ -1535,17 +1548,17 @@ internal partial class Module1
    [DebuggerStepThrough]
    [SecurityCritical]
    [return: MarshalAs(UnmanagedType.U1)]
-   internal static bool vt()
+   internal static bool TryAddLockUser()
    {
-      vm();
-      return vl();
+      AddLockUser();
+      return IsLockObjectSet();
    }
 
    [DebuggerStepThrough]
    [SecurityCritical]
-   internal static void vu()
+   internal static void ReleaseLockUser()
    {
-      vn();
+      RemoveLockUser();
    }
 
    [DebuggerStepThrough]
@@ -1553,15 +1566,15 @@ internal partial class Module1
    internal unsafe static int _initatexit_m()
    {
       int result = 0;
-      if (vt() == true)
+      if (TryAddLockUser() == true)
       {
          // 256 bytes hold 32 entries of 8-byte function pointers, matching the size of 32 stored
          // next. The pointer is stored encoded and must be decoded with DecodePointer before use.
          IntPtr intPtr = Marshal.AllocHGlobal(256);
-         ob = (delegate*<void>*)EncodePointer(intPtr.ToPointer());
+         __onexitbegin_m = (delegate*<void>*)EncodePointer(intPtr.ToPointer());
          // An empty list: the end pointer equals the begin pointer.
-         oc = ob;
-         oa = 32uL;
+         __onexitend_m = __onexitbegin_m;
+         __exit_list_size_m = 32uL;
          result = 1;
       }
       return result;
@@ -1572,31 +1585,32 @@ internal partial class Module1
    internal unsafe static int _initatexit_app_domain()
    {
       bool b = true;
-      if (vt() == b)
+      if (TryAddLockUser() == b)
       {
          IntPtr intPtr = Marshal.AllocHGlobal(256);
          __onexitbegin_app_domain = (delegate*<void>*)EncodePointer(intPtr.ToPointer());
          __onexitend_app_domain = __onexitbegin_app_domain;
          __exit_list_size_app_domain = 32uL;
       }
-      // Returns 1 even when the lock setup in vt fails, unlike _initatexit_m, which returns 0 in
+      // Returns 1 even when the lock setup in TryAddLockUser fails, unlike _initatexit_m, which
+      // returns 0 in
       // that case.
       return 1;
    }
 
    [DebuggerStepThrough]
-   internal static ModuleHandle vv()
+   internal static ModuleHandle GetThisModuleHandle()
    {
       return typeof(h.ThisModule).Module.ModuleHandle;
    }
 
    [DebuggerStepThrough]
    [SecurityCritical]
-   internal unsafe static delegate*<void*> vw(delegate*<void*> methodToken)
+   internal unsafe static delegate*<void*> ResolveMethodToken(delegate*<void*> methodToken)
    {
       // The argument is a metadata method token, not a real address. It is resolved in this module
       // and replaced with the JIT-compiled entry point.
-      IntPtr functionPointer = vv().ResolveMethodHandle((int)(IntPtr)(void*)methodToken).GetFunctionPointer();
+      IntPtr functionPointer = GetThisModuleHandle().ResolveMethodHandle((int)(IntPtr)(void*)methodToken).GetFunctionPointer();
       return (delegate*<void*>)(void*)functionPointer;
    }
 }

@@ -16,31 +16,31 @@ public unsafe class Module1Tests
       var handlers = (EventHandler)typeof(h.ModuleUninitializer)
          .GetField("handlers", BindingFlags.NonPublic | BindingFlags.Instance)
          .GetValue(h.ModuleUninitializer._ModuleUninitializer);
-      return Array.FindAll(handlers.GetInvocationList(), d => d.Method.Name == nameof(Module1.uw)).Length;
+      return Array.FindAll(handlers.GetInvocationList(), d => d.Method.Name == nameof(Module1.OnModuleUnload)).Length;
    }
 
    [Fact]
    public void LoadingRanTheLoadSequenceOnceAndItsTeardownRunsOnceHoweverOftenUnloadComes()
    {
-      Assert.Equal(1, Module1.nq);
+      Assert.Equal(1, Module1.__load_count);
       Assert.Equal(1, UnloadHandlers());
-      Assert.True(Module1.nm && Module1.np && Module1.nt && Module1.ud());
+      Assert.True(Module1.__per_process_initialized && Module1.__native_initialized && Module1.__native_runtime_started && Module1.IsDefaultDomainEntered());
 
       // An entry in the module's at-exit list, as a registration would leave it.
-      void** end = (void**)Module1.DecodePointer(Module1.oc);
+      void** end = (void**)Module1.DecodePointer(Module1.__onexitend_m);
       *end = Module1.EncodePointer((void*)(delegate*<void>)&CountExitEntry);
-      Module1.oc = Module1.EncodePointer(end + 1);
+      Module1.__onexitend_m = Module1.EncodePointer(end + 1);
       try
       {
-         Module1.uw(null, EventArgs.Empty);
-         Module1.uw(null, EventArgs.Empty);
+         Module1.OnModuleUnload(null, EventArgs.Empty);
+         Module1.OnModuleUnload(null, EventArgs.Empty);
 
          Assert.Equal(1, exitEntryRuns);
-         Assert.Equal(0, Module1.nq);
-         Assert.True(Module1.ob == null && Module1.__onexitbegin_app_domain == null);
+         Assert.Equal(0, Module1.__load_count);
+         Assert.True(Module1.__onexitbegin_m == null && Module1.__onexitbegin_app_domain == null);
          // Each list gave back its count on the lock, so the lock object is gone.
-         Assert.False(Module1.vl());
-         Assert.False(Module1.nm || Module1.np || Module1.nt || Module1.ud());
+         Assert.False(Module1.IsLockObjectSet());
+         Assert.False(Module1.__per_process_initialized || Module1.__native_initialized || Module1.__native_runtime_started || Module1.IsDefaultDomainEntered());
          Assert.Equal(__enative_startup_state.__uninitialized, Module1.__native_startup_state);
       }
       finally
@@ -48,41 +48,41 @@ public unsafe class Module1Tests
          // Loads again, so the process exit still finds a loaded module to tear down.
          Module1.Start();
       }
-      Assert.Equal(1, Module1.nq);
+      Assert.Equal(1, Module1.__load_count);
    }
 
    [Fact]
-   public void TheLockObjectLivesFromTheFirstVmToTheVnThatPairsWithIt()
+   public void TheLockObjectLivesFromTheFirstUserToTheRemovalThatPairsWithIt()
    {
-      void* held = Module1.oe;
-      int count = Module1.od;
-      Module1.oe = null;
+      void* held = Module1.__lock_handle;
+      int count = Module1.__lock_count;
+      Module1.__lock_handle = null;
       try
       {
-         Module1.vm();
-         object first = Module1.vj();
-         Module1.vm();
-         Assert.Same(first, Module1.vj());
-         Module1.vn();
-         Assert.True(Module1.vl());
-         Module1.vn();
-         Assert.False(Module1.vl());
-         Assert.Equal(0, Module1.od);
+         Module1.AddLockUser();
+         object first = Module1.GetLockObject();
+         Module1.AddLockUser();
+         Assert.Same(first, Module1.GetLockObject());
+         Module1.RemoveLockUser();
+         Assert.True(Module1.IsLockObjectSet());
+         Module1.RemoveLockUser();
+         Assert.False(Module1.IsLockObjectSet());
+         Assert.Equal(0, Module1.__lock_count);
       }
       finally
       {
-         Module1.oe = held;
-         Module1.od = count;
+         Module1.__lock_handle = held;
+         Module1.__lock_count = count;
       }
    }
 
    [Fact]
-   public void TeIsTrueForNaNAndBothInfinitiesAndFalseForAFiniteValue()
+   public void IsNaNOrInfinityIsTrueForNaNAndBothInfinitiesAndFalseForAFiniteValue()
    {
-      Assert.True(Module1.te(double.NaN));
-      Assert.True(Module1.te(double.PositiveInfinity));
-      Assert.True(Module1.te(double.NegativeInfinity));
-      Assert.False(Module1.te(3.5));
+      Assert.True(Module1.IsNaNOrInfinity(double.NaN));
+      Assert.True(Module1.IsNaNOrInfinity(double.PositiveInfinity));
+      Assert.True(Module1.IsNaNOrInfinity(double.NegativeInfinity));
+      Assert.False(Module1.IsNaNOrInfinity(3.5));
    }
 
    [Fact]
@@ -92,25 +92,25 @@ public unsafe class Module1Tests
       bt* handle = (bt*)&slot, copy = (bt*)&copySlot;
       using (var scanner = new DentalScannerSNXBlue.DentalScannerSNXBlue())
       {
-         Module1.rm(handle);
-         Assert.Null(Module1.rp(handle));
-         Module1.ro(handle, scanner);
-         Assert.Same(scanner, Module1.rp(handle));
+         Module1.ScannerHandleInit(handle);
+         Assert.Null(Module1.ScannerHandleGet(handle));
+         Module1.ScannerHandleSet(handle, scanner);
+         Assert.Same(scanner, Module1.ScannerHandleGet(handle));
 
          // The copy is a handle of its own: freeing the first leaves it holding the target.
-         Module1.rm(copy, handle);
-         Module1.rn(handle);
+         Module1.ScannerHandleInit(copy, handle);
+         Module1.ScannerHandleFree(handle);
          Assert.Equal(0L, slot);
-         Assert.Same(scanner, Module1.sk(copy));
-         Module1.rn(copy);
+         Assert.Same(scanner, Module1.ScannerHandleDereference(copy));
+         Module1.ScannerHandleFree(copy);
       }
    }
 
    [Fact]
-   public void VwResolvesAMethodTokenOfThisModuleToItsEntryPoint()
+   public void ResolveMethodTokenResolvesAMethodTokenOfThisModuleToItsEntryPoint()
    {
-      int token = typeof(Module1).GetMethod(nameof(Module1.te), BindingFlags.Static | BindingFlags.NonPublic).MetadataToken;
-      void* entry = (void*)Module1.vw((delegate*<void*>)(void*)(IntPtr)token);
+      int token = typeof(Module1).GetMethod(nameof(Module1.IsNaNOrInfinity), BindingFlags.Static | BindingFlags.NonPublic).MetadataToken;
+      void* entry = (void*)Module1.ResolveMethodToken((delegate*<void*>)(void*)(IntPtr)token);
       Assert.True(((delegate*<double, bool>)entry)(double.NaN));
    }
 }

@@ -260,7 +260,7 @@ namespace DentalScannerSNXBlue
 
                 ABox3 box = CurrentModelScanBox;
                 Trace.WriteLine("DentalScannerSNXBlue::Scan done, " + m_currentModelScans.Count + " scans"
-                    + (m_currentModelScans.Count == 0 ? "" : " in " + Module1.tq(box.Min.X, box.Min.Y, box.Min.Z) + " - " + Module1.tq(box.Max.X, box.Max.Y, box.Max.Z)));
+                    + (m_currentModelScans.Count == 0 ? "" : " in " + Module1.Point2Str(box.Min.X, box.Min.Y, box.Min.Z) + " - " + Module1.Point2Str(box.Max.X, box.Max.Y, box.Max.Z)));
             }
             catch (Exception e)
             {
@@ -607,7 +607,7 @@ namespace DentalScannerSNXBlue
 
             double axisAngle = Module1.atan2((float)dy, (float)dx) * 180.0 / Math.PI;
             double swingAngle = Module1.atan2((float)dz, (float)Math.Sqrt(dx * dx + dy * dy)) * 180.0 / Math.PI;
-            if (Module1.te(axisAngle) || Module1.te(swingAngle))
+            if (Module1.IsNaNOrInfinity(axisAngle) || Module1.IsNaNOrInfinity(swingAngle))
             {
                 return false;
             }

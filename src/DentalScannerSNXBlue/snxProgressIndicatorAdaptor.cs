@@ -20,30 +20,30 @@ namespace DentalScannerSNXBlue
             p->m_indicator.setUpper = (delegate*<void*, Int32, void>)&SetUpper;
             p->m_indicator.setPos = (delegate*<void*, Int32, void>)&SetPos;
             p->m_indicator.isCancelled = (delegate*<void*, Int32>)&IsCancelled;
-            Module1.rm(&p->m_scanner);
-            Module1.ro(&p->m_scanner, scanner);
+            Module1.ScannerHandleInit(&p->m_scanner);
+            Module1.ScannerHandleSet(&p->m_scanner, scanner);
             return p;
         }
 
         public static void Destroy(snxProgressIndicatorAdaptor* p)
         {
-            Module1.rn(&p->m_scanner);
+            Module1.ScannerHandleFree(&p->m_scanner);
             Marshal.FreeHGlobal((IntPtr)p);
         }
 
         static void SetUpper(void* p, Int32 upper)
         {
-            Module1.rp(&((snxProgressIndicatorAdaptor*)p)->m_scanner)._snxProgressIndicatorSetUpper(upper);
+            Module1.ScannerHandleGet(&((snxProgressIndicatorAdaptor*)p)->m_scanner)._snxProgressIndicatorSetUpper(upper);
         }
 
         static void SetPos(void* p, Int32 pos)
         {
-            Module1.rp(&((snxProgressIndicatorAdaptor*)p)->m_scanner)._snxProgressIndicatorSetPos(pos);
+            Module1.ScannerHandleGet(&((snxProgressIndicatorAdaptor*)p)->m_scanner)._snxProgressIndicatorSetPos(pos);
         }
 
         static Int32 IsCancelled(void* p)
         {
-            return Module1.sk(&((snxProgressIndicatorAdaptor*)p)->m_scanner).IsKillDoAsyncPending() ? 1 : 0;
+            return Module1.ScannerHandleDereference(&((snxProgressIndicatorAdaptor*)p)->m_scanner).IsKillDoAsyncPending() ? 1 : 0;
         }
     }
 }
