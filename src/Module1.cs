@@ -976,7 +976,7 @@ internal partial class Module1
    {
       // Formats degrees with one decimal and radians with five. Example: 90 gives "[
       // 90.0°/1.57080rad ]", using the current culture's decimal separator.
-      return string.Format("[ {0:F1}°/{1:F5}rad ]", (object)angle, (object)(angle / 180.0 * System.Math.PI));
+      return string.Format("[ {0:F1}°/{1:F5}rad ]", angle, angle / 180.0 * System.Math.PI);
    }
 
    internal unsafe static void qr(DentalBase.an* reference)
@@ -1184,19 +1184,10 @@ internal partial class Module1
    [SecuritySafeCritical]
    internal static bool IsInitializationPending()
    {
-      byte result;
-      // Result is true if either condition holds: HasPerProcess() is set while
+      // True if either condition holds: HasPerProcess() is set while
       // __per_process_initialized is still false, or HasNative() is set while
       // __native_initialized is false and native startup is still uninitialized.
-      if ((!HasPerProcess() || __per_process_initialized) && (!HasNative() || __native_initialized || __native_startup_state != __enative_startup_state.__uninitialized))
-      {
-         result = 0;
-      }
-      else
-      {
-         result = 1;
-      }
-      return (byte)result != 0;
+      return (HasPerProcess() && !__per_process_initialized) || (HasNative() && !__native_initialized && __native_startup_state == __enative_startup_state.__uninitialized);
    }
 
    [return: MarshalAs(UnmanagedType.U1)]
@@ -1459,16 +1450,7 @@ internal partial class Module1
    [SecuritySafeCritical]
    internal static bool IsLockObjectSet()
    {
-      byte result;
-      if (GetLockObject() == null)
-      {
-         result = 0;
-      }
-      else
-      {
-         result = 1;
-      }
-      return (byte)result != 0;
+      return GetLockObject() != null;
    }
 
    [SecurityCritical]
@@ -1566,7 +1548,7 @@ internal partial class Module1
    internal unsafe static int _initatexit_m()
    {
       int result = 0;
-      if (TryAddLockUser() == true)
+      if (TryAddLockUser())
       {
          // 256 bytes hold 32 entries of 8-byte function pointers, matching the size of 32 stored
          // next. The pointer is stored encoded and must be decoded with DecodePointer before use.
@@ -1584,8 +1566,7 @@ internal partial class Module1
    [SecurityCritical]
    internal unsafe static int _initatexit_app_domain()
    {
-      bool b = true;
-      if (TryAddLockUser() == b)
+      if (TryAddLockUser())
       {
          IntPtr intPtr = Marshal.AllocHGlobal(256);
          __onexitbegin_app_domain = (delegate*<void>*)EncodePointer(intPtr.ToPointer());

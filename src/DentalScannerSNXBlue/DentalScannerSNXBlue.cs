@@ -800,7 +800,7 @@ protected override void OnActiveCameraSet (Int32 cameraId)
 
 protected override void OnTextureModeSet(TextureMode textureMode)
 {
-    m_UseTextureScan = (textureMode != TextureMode.None) ? true : false;
+    m_UseTextureScan = textureMode != TextureMode.None;
 }
 #endregion
 
@@ -849,11 +849,9 @@ Boolean AlignAllPointClouds()
 
 string GetPnlFilePath()
 {
-    bool b = true;
-
     Microsoft.Win32.OpenFileDialog openFileDialog;
     String userSettingsDirectory;
-    List<String> lstFoundCalibFiles = new List<String>(new List<String>());
+    List<String> lstFoundCalibFiles;
 
     String pnlFile = null;
     List<String> items;
@@ -889,7 +887,7 @@ string GetPnlFilePath()
         openFileDialog.Filter = "Calibration files (.pnl)|*.pnl";
 
         Nullable<bool> dialogResult = openFileDialog.ShowDialog();
-        if (dialogResult.HasValue && dialogResult.Value == b)
+        if (dialogResult.HasValue && dialogResult.Value)
         {
             // Copy from file system to user settings (before: use file directly):
             try
@@ -1058,7 +1056,7 @@ void CopyPnlFilesToAppData(bool alsoCopyclbpreset)
 
     String myDocuments;
 
-    pnlFilesList = new List<String>(new List<String>());
+    pnlFilesList = new List<String>();
 
     identicaInstallPath = GetIdenticaInstallPath();
     if (!String.IsNullOrEmpty(identicaInstallPath) && Directory.Exists(identicaInstallPath))
@@ -1295,7 +1293,7 @@ private List<ViewerObject> AddPatchCollection(PatchCollection* pPatchCollection,
             // added, with each patch's collection index as its scan index.
             for (Int32 index = onlyLastScan ? PInvokeMethods.patchCollectionGetNumPatches(pPatchCollection) - 1 : 0; index < PInvokeMethods.patchCollectionGetNumPatches(pPatchCollection); index++)
 	    {
-                Patch* pPatch = PInvokeMethods.patchCollectionGetPatch(pPatchCollection, (int)index);
+                Patch* pPatch = PInvokeMethods.patchCollectionGetPatch(pPatchCollection, index);
                 ViewerObject vo = AddPatch(pPatch, index);
                 if (null != vo)
 		        {
