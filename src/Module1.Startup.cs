@@ -61,7 +61,7 @@ internal partial class Module1
    [DebuggerStepThrough]
    internal unsafe static void Start()
    {
-      h.LanguageSupport languageSupport;
+      CrtImplementationDetails.LanguageSupport languageSupport;
       LanguageSupportInit(&languageSupport);
       try
       {
@@ -98,9 +98,9 @@ internal partial class Module1
 
    [SecurityCritical]
    [DebuggerStepThrough]
-   internal unsafe static void RunLoadSteps(h.LanguageSupport* languageSupport)
+   internal unsafe static void RunLoadSteps(CrtImplementationDetails.LanguageSupport* languageSupport)
    {
-      dg* message = (dg*)(void*)languageSupport;
+      MessageHandle* message = (MessageHandle*)(void*)languageSupport;
       // Each step stores its failure message before it starts, so LoadModule reports the step
       // that threw.
       MessageHandleSet(message, "The C++ module failed to load during vtable initialization.\n");
@@ -239,7 +239,7 @@ namespace System.Runtime.CompilerServices
    }
 }
 
-namespace h
+namespace CrtImplementationDetails
 {
    internal class ThisModule { }
 }

@@ -9,16 +9,16 @@ using System.Threading;
 internal partial class Module1
 {
    [FixedAddressValueType]
-   internal static h.Progress.State __vtables_state;
+   internal static CrtImplementationDetails.Progress.State __vtables_state;
 
    [FixedAddressValueType]
    internal static bool mz;
 
    [FixedAddressValueType]
-   internal static h.Progress.State __per_appdomain_state;
+   internal static CrtImplementationDetails.Progress.State __per_appdomain_state;
 
    [FixedAddressValueType]
-   internal static h.Progress.State __native_state;
+   internal static CrtImplementationDetails.Progress.State __native_state;
 
    [FixedAddressValueType]
    internal static int __module_unloading;
@@ -27,7 +27,7 @@ internal partial class Module1
    internal static int __module_loaded;
 
    [FixedAddressValueType]
-   internal static h.Progress.State __per_process_state;
+   internal static CrtImplementationDetails.Progress.State __per_process_state;
 
    [FixedAddressValueType]
    internal static ulong __exit_list_size_app_domain;
@@ -1010,7 +1010,7 @@ internal partial class Module1
 
    [SecuritySafeCritical]
    [DebuggerStepThrough]
-   internal unsafe static bt* ScannerHandleInit(bt* handle)
+   internal unsafe static ScannerHandle* ScannerHandleInit(ScannerHandle* handle)
    {
       // The new handle starts with a null target; ScannerHandleSet sets the scanner object later.
       // The slot is
@@ -1027,7 +1027,7 @@ internal partial class Module1
    /// leaks.
    /// </summary>
    [SpecialName]
-   internal unsafe static bt* ScannerHandleInit(bt* handle, bt* r)
+   internal unsafe static ScannerHandle* ScannerHandleInit(ScannerHandle* handle, ScannerHandle* r)
    {
       // The slot behind r holds a GCHandle written as a 64-bit integer, so it is read back as a
       // long and turned into an IntPtr before the cast to GCHandle.
@@ -1045,7 +1045,7 @@ internal partial class Module1
    /// </summary>
    [DebuggerStepThrough]
    [SecurityCritical]
-   internal unsafe static void ScannerHandleFree(bt* handle)
+   internal unsafe static void ScannerHandleFree(ScannerHandle* handle)
    {
       IntPtr intPtr = new IntPtr(*(long*)(void*)handle);
       GCHandle gCHandle = (GCHandle)intPtr;
@@ -1059,7 +1059,7 @@ internal partial class Module1
    /// </summary>
    [DebuggerStepThrough]
    [SecurityCritical]
-   internal unsafe static bt* ScannerHandleSet(bt* handle, DentalScannerSNXBlue.DentalScannerSNXBlue t)
+   internal unsafe static ScannerHandle* ScannerHandleSet(ScannerHandle* handle, DentalScannerSNXBlue.DentalScannerSNXBlue t)
    {
       IntPtr obj = new IntPtr(*(long*)(void*)handle);
       GCHandle gCHandle = (GCHandle)obj;
@@ -1072,7 +1072,7 @@ internal partial class Module1
    /// DentalScannerSNXBlue instance.
    /// </summary>
    [SecuritySafeCritical]
-   internal unsafe static DentalScannerSNXBlue.DentalScannerSNXBlue ScannerHandleGet(bt* handle)
+   internal unsafe static DentalScannerSNXBlue.DentalScannerSNXBlue ScannerHandleGet(ScannerHandle* handle)
    {
       IntPtr obj = new IntPtr(*(long*)(void*)handle);
       GCHandle gCHandle = (GCHandle)obj;
@@ -1087,7 +1087,7 @@ internal partial class Module1
    /// Same body as ScannerHandleGet; both read the target from the same slot layout.
    /// </summary>
    [SecuritySafeCritical]
-   internal unsafe static DentalScannerSNXBlue.DentalScannerSNXBlue ScannerHandleDereference(bt* handle)
+   internal unsafe static DentalScannerSNXBlue.DentalScannerSNXBlue ScannerHandleDereference(ScannerHandle* handle)
    {
       IntPtr obj = new IntPtr(*(long*)(void*)handle);
       GCHandle gCHandle = (GCHandle)obj;
@@ -1153,22 +1153,22 @@ internal partial class Module1
 
    internal static void ThrowNestedLoadException(System.Exception innerException, System.Exception nestedException)
    {
-      throw new h.ModuleLoadExceptionHandlerException("A nested exception occurred after the primary exception that caused the C++ module to fail to load.\n", innerException, nestedException);
+      throw new CrtImplementationDetails.ModuleLoadExceptionHandlerException("A nested exception occurred after the primary exception that caused the C++ module to fail to load.\n", innerException, nestedException);
    }
 
    internal static void ThrowLoadException(string errorMessage)
    {
-      throw new h.ModuleLoadException(errorMessage);
+      throw new CrtImplementationDetails.ModuleLoadException(errorMessage);
    }
 
    internal static void ThrowLoadException(string errorMessage, System.Exception innerException)
    {
-      throw new h.ModuleLoadException(errorMessage, innerException);
+      throw new CrtImplementationDetails.ModuleLoadException(errorMessage, innerException);
    }
 
    internal static void AddUnloadHandler(EventHandler handler)
    {
-      h.ModuleUninitializer._ModuleUninitializer.AddHandler(handler);
+      CrtImplementationDetails.ModuleUninitializer._ModuleUninitializer.AddHandler(handler);
    }
 
    [SecuritySafeCritical]
@@ -1213,41 +1213,41 @@ internal partial class Module1
 
    internal static void MarkVtablesExecuting()
    {
-      __vtables_state = h.Progress.State.__C_executing;
+      __vtables_state = CrtImplementationDetails.Progress.State.__C_executing;
    }
 
    internal static void MarkNativeExecuting()
    {
-      __native_state = h.Progress.State.__C_executing;
+      __native_state = CrtImplementationDetails.Progress.State.__C_executing;
    }
 
    internal static void MarkPerProcessExecuting()
    {
-      __per_process_state = h.Progress.State.__C_executing;
+      __per_process_state = CrtImplementationDetails.Progress.State.__C_executing;
    }
 
    internal static void MarkPerAppDomainExecuting()
    {
-      __per_appdomain_state = h.Progress.State.__C_executing;
+      __per_appdomain_state = CrtImplementationDetails.Progress.State.__C_executing;
    }
 
    [SecurityCritical]
-   internal unsafe static void InitializeDefaultDomain(h.LanguageSupport* languageSupport)
+   internal unsafe static void InitializeDefaultDomain(CrtImplementationDetails.LanguageSupport* languageSupport)
    {
       // Sets the message reported if default-domain initialization throws, before
       // EnterDefaultDomain runs.
-      MessageHandleSet((dg*)(void*)languageSupport, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
+      MessageHandleSet((MessageHandle*)(void*)languageSupport, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
       EnterDefaultDomain();
    }
 
    [DebuggerStepThrough]
    [SecurityCritical]
-   internal unsafe static void RegisterUnloadHandler(h.LanguageSupport* languageSupport)
+   internal unsafe static void RegisterUnloadHandler(CrtImplementationDetails.LanguageSupport* languageSupport)
    {
       // The failure message is set before registering OnModuleUnload, so a failure during
       // registration reports
       // this text.
-      MessageHandleSet((dg*)(void*)languageSupport, "The C++ module failed to load during registration for the unload events.\n");
+      MessageHandleSet((MessageHandle*)(void*)languageSupport, "The C++ module failed to load during registration for the unload events.\n");
       AddUnloadHandler(OnModuleUnload);
    }
 
@@ -1301,7 +1301,7 @@ internal partial class Module1
    [ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
    [SecurityCritical]
    [DebuggerStepThrough]
-   internal unsafe static void CleanupFailedLoad(h.LanguageSupport* languageSupport, System.Exception innerException)
+   internal unsafe static void CleanupFailedLoad(CrtImplementationDetails.LanguageSupport* languageSupport, System.Exception innerException)
    {
       // Failures during this cleanup are wrapped together with the original load exception, so the
       // first cause is not lost.
@@ -1325,22 +1325,22 @@ internal partial class Module1
    }
 
    [SecurityCritical]
-   internal unsafe static h.LanguageSupport* LanguageSupportInit(h.LanguageSupport* languageSupport)
+   internal unsafe static CrtImplementationDetails.LanguageSupport* LanguageSupportInit(CrtImplementationDetails.LanguageSupport* languageSupport)
    {
-      MessageHandleInit((dg*)(void*)languageSupport);
+      MessageHandleInit((MessageHandle*)(void*)languageSupport);
       return languageSupport;
    }
 
    [SecurityCritical]
-   internal unsafe static void LanguageSupportFree(h.LanguageSupport* languageSupport)
+   internal unsafe static void LanguageSupportFree(CrtImplementationDetails.LanguageSupport* languageSupport)
    {
-      MessageHandleFree((dg*)(void*)languageSupport);
+      MessageHandleFree((MessageHandle*)(void*)languageSupport);
    }
 
    [SecurityCritical]
    [ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
    [DebuggerStepThrough]
-   internal unsafe static void LoadModule(h.LanguageSupport* languageSupport)
+   internal unsafe static void LoadModule(CrtImplementationDetails.LanguageSupport* languageSupport)
    {
       bool flag = false;
       // The empty try and non-empty finally make the __load_count increment and the flag set happen
@@ -1350,7 +1350,7 @@ internal partial class Module1
       {
          // Store the fallback message first; if RunLoadSteps throws, the catch reads this text back
          // through MessageHandleGet to build the ModuleLoadException.
-         MessageHandleSet((dg*)(void*)languageSupport, "The C++ module failed to load.\n");
+         MessageHandleSet((MessageHandle*)(void*)languageSupport, "The C++ module failed to load.\n");
          RuntimeHelpers.PrepareConstrainedRegions();
          try
          {
@@ -1370,7 +1370,7 @@ internal partial class Module1
          {
             CleanupFailedLoad(languageSupport, ex);
          }
-         ThrowLoadException(MessageHandleGet((dg*)(void*)languageSupport), ex);
+         ThrowLoadException(MessageHandleGet((MessageHandle*)(void*)languageSupport), ex);
       }
       catch
       {
@@ -1378,13 +1378,13 @@ internal partial class Module1
          {
             CleanupFailedLoad(languageSupport, null);
          }
-         ThrowLoadException(MessageHandleGet((dg*)(void*)languageSupport), (System.Exception)null);
+         ThrowLoadException(MessageHandleGet((MessageHandle*)(void*)languageSupport), (System.Exception)null);
       }
    }
 
    [DebuggerStepThrough]
    [SecuritySafeCritical]
-   internal unsafe static dg* MessageHandleInit(dg* handle)
+   internal unsafe static MessageHandle* MessageHandleInit(MessageHandle* handle)
    {
       IntPtr value = (IntPtr)GCHandle.Alloc(null);
       *(long*)(void*)handle = (long)(IntPtr)value.ToPointer();
@@ -1393,7 +1393,7 @@ internal partial class Module1
 
    [DebuggerStepThrough]
    [SecurityCritical]
-   internal unsafe static void MessageHandleFree(dg* handle)
+   internal unsafe static void MessageHandleFree(MessageHandle* handle)
    {
       IntPtr intPtr = new IntPtr(*(long*)(void*)handle);
       GCHandle gCHandle = (GCHandle)intPtr;
@@ -1403,7 +1403,7 @@ internal partial class Module1
 
    [DebuggerStepThrough]
    [SecurityCritical]
-   internal unsafe static dg* MessageHandleSet(dg* handle, string t)
+   internal unsafe static MessageHandle* MessageHandleSet(MessageHandle* handle, string t)
    {
       IntPtr obj = new IntPtr(*(long*)(void*)handle);
       GCHandle gCHandle = (GCHandle)obj;
@@ -1412,7 +1412,7 @@ internal partial class Module1
    }
 
    [SecuritySafeCritical]
-   internal unsafe static string MessageHandleGet(dg* handle)
+   internal unsafe static string MessageHandleGet(MessageHandle* handle)
    {
       IntPtr obj = new IntPtr(*(long*)(void*)handle);
       GCHandle gCHandle = (GCHandle)obj;
@@ -1582,7 +1582,7 @@ internal partial class Module1
    [DebuggerStepThrough]
    internal static ModuleHandle GetThisModuleHandle()
    {
-      return typeof(h.ThisModule).Module.ModuleHandle;
+      return typeof(CrtImplementationDetails.ThisModule).Module.ModuleHandle;
    }
 
    [DebuggerStepThrough]

@@ -1,7 +1,7 @@
 // Stand-in for the native declarations of the module's C++ half and the libraries it links
-// (DentalBase, snx, std, the C++ runtime support in h). Nothing here is the project's own code:
-// the structs are opaque where nothing reads a member, and they exist so that the plug-in's
-// import signatures compile.
+// (DentalBase, snx, std, the C++ runtime support in CrtImplementationDetails). Nothing here is
+// the project's own code: the structs are opaque where nothing reads a member, and they exist so
+// that the plug-in's import signatures compile.
 using System;
 using System.Runtime.InteropServices;
 
@@ -9,11 +9,11 @@ using System.Runtime.InteropServices;
 
 /// <summary>An 8-byte slot holding a GCHandle to the plug-in (a gcroot).</summary>
 [StructLayout(LayoutKind.Sequential, Size = 8)]
-public struct bt { }
+public struct ScannerHandle { }
 
 /// <summary>An 8-byte slot holding a GCHandle to a string (a gcroot).</summary>
 [StructLayout(LayoutKind.Sequential, Size = 8)]
-public struct dg { }
+public struct MessageHandle { }
 
 public struct _s__ThrowInfo { }
 
@@ -25,12 +25,12 @@ public enum __enative_startup_state
     __initialized
 }
 
-namespace h
+namespace CrtImplementationDetails
 {
-    /// <summary>The C++ runtime's load support: a dg slot at offset 0 holds the failure message.</summary>
+    /// <summary>The C++ runtime's load support: a MessageHandle at offset 0 holds the failure message.</summary>
     public struct LanguageSupport
     {
-        public dg m_message;
+        public MessageHandle m_message;
     }
 
     public static class Progress

@@ -13,9 +13,9 @@ public unsafe class Module1Tests
 
    static int UnloadHandlers()
    {
-      var handlers = (EventHandler)typeof(h.ModuleUninitializer)
+      var handlers = (EventHandler)typeof(CrtImplementationDetails.ModuleUninitializer)
          .GetField("handlers", BindingFlags.NonPublic | BindingFlags.Instance)
-         .GetValue(h.ModuleUninitializer._ModuleUninitializer);
+         .GetValue(CrtImplementationDetails.ModuleUninitializer._ModuleUninitializer);
       return Array.FindAll(handlers.GetInvocationList(), d => d.Method.Name == nameof(Module1.OnModuleUnload)).Length;
    }
 
@@ -89,7 +89,7 @@ public unsafe class Module1Tests
    public void TheHandleHelpersKeepCopyAndFreeATarget()
    {
       long slot = 0, copySlot = 0;
-      bt* handle = (bt*)&slot, copy = (bt*)&copySlot;
+      ScannerHandle* handle = (ScannerHandle*)&slot, copy = (ScannerHandle*)&copySlot;
       using (var scanner = new DentalScannerSNXBlue.DentalScannerSNXBlue())
       {
          Module1.ScannerHandleInit(handle);

@@ -6,13 +6,13 @@ namespace DentalScannerSNXBlue
 {
     /// <summary>
     /// The device's progress indicator for the plug-in. The device calls the three entries of the
-    /// ProgressIndicator at its start; they reach the plug-in through the bt handle that Module1
-    /// keeps. Made by Create and freed by Destroy.
+    /// ProgressIndicator at its start; they reach the plug-in through the ScannerHandle that
+    /// Module1 keeps. Made by Create and freed by Destroy.
     /// </summary>
     public unsafe struct snxProgressIndicatorAdaptor
     {
         public ProgressIndicator m_indicator;
-        public bt m_scanner;
+        public ScannerHandle m_scanner;
 
         public static snxProgressIndicatorAdaptor* Create(DentalScannerSNXBlue scanner)
         {
